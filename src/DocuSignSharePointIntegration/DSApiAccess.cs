@@ -193,7 +193,7 @@ namespace DocuSignSharePointIntegration
                 case DocuSignEnv.Production: default: strEnvURL = "https://www.docusign.net"; break;
             }
 
-            return strEnvURL;
+            return System.Configuration.ConfigurationManager.AppSettings["DocuSignUrl"] ?? strEnvURL; // site web.config override
         }
 
         //Implement IDisposable.

@@ -29,17 +29,22 @@ namespace WebHost
         public Connection(HttpListenerContext ctx) { this.ctx = ctx; head = ctx.Request.HttpMethod == "HEAD"; }
         public override object InitializeLifetimeService() { return null; }
 
+        RequestData data;
         public RequestData Read()
         {
+            if (data != null) return data;
             var q = ctx.Request;
             var body = new MemoryStream();
             if (q.HasEntityBody) q.InputStream.CopyTo(body);
             var headers = new List<string[]>();
-            foreach (string name in q.Headers.AllKeys) headers.Add(new[] { name, q.Headers[name] });
+            foreach (string name in q.Headers.AllKeys)
+                if (!name.Equals("Transfer-Encoding", StringComparison.OrdinalIgnoreCase) && !name.Equals("Content-Length", StringComparison.OrdinalIgnoreCase))
+                    headers.Add(new[] { name, q.Headers[name] });
+            if (q.HasEntityBody || body.Length > 0) headers.Add(new[] { "Content-Length", body.Length.ToString() }); // a chunked body arrives whole
             string raw = q.RawUrl;
             if (raw.StartsWith("http://", StringComparison.OrdinalIgnoreCase)) raw = q.Url.PathAndQuery;
             int mark = raw.IndexOf('?');
-            return new RequestData {
+            return data = new RequestData {
                 Verb = q.HttpMethod, RawUrl = raw,
                 Path = Uri.UnescapeDataString(mark < 0 ? raw : raw.Substring(0, mark)),
                 Query = mark < 0 ? "" : raw.Substring(mark + 1),
@@ -89,7 +94,11 @@ namespace WebHost
 
         public void Process(Connection conn)
         {
-            var req = new Request(conn.Read(), conn);
+            var d = conn.Read();
+            if (d.Path.EndsWith("/")) // default document, as IIS
+                foreach (var name in new[] { "Default.aspx", "default.aspx", "index.html" })
+                    if (File.Exists(System.IO.Path.Combine(HttpRuntime.AppDomainAppPath + d.Path.TrimStart('/'), name))) { d.Path += name; break; }
+            var req = new Request(d, conn);
             HttpRuntime.ProcessRequest(req);
             req.Done.WaitOne(TimeSpan.FromMinutes(10));
         }
@@ -166,6 +175,7 @@ namespace WebHost
             {
                 case "SERVER_SOFTWARE": return "WebHost";
                 case "HTTPS": return "off";
+                case "GATEWAY_INTERFACE": return "CGI/1.1"; // Mono's HttpResponse then leaves chunking to HttpListener
                 case "REQUEST_METHOD": return d.Verb;
                 case "QUERY_STRING": return d.Query;
                 default: return "";
@@ -223,7 +233,6 @@ namespace WebHost
         }
 
         public override bool IsClientConnected() { return !ended; }
-        public override bool HeadersSent() { return false; }
     }
 
     public static class Program
@@ -233,7 +242,10 @@ namespace WebHost
             if (args.Length != 2) { Console.Error.WriteLine("usage: WebHost.exe <physicalDir> <port>"); return 2; }
             string dir = System.IO.Path.GetFullPath(args[0]);
             int port = int.Parse(args[1]);
-            var host = (Host)ApplicationHost.CreateApplicationHost(typeof(Host), "/", dir);
+            if (!File.Exists(System.IO.Path.Combine(dir, "bin", "WebHost.exe")))
+            { Console.Error.WriteLine("WebHost.exe must be copied to " + System.IO.Path.Combine(dir, "bin")); return 2; }
+            physicalDir = dir;
+            host = (Host)ApplicationHost.CreateApplicationHost(typeof(Host), "/", dir);
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Prefixes.Add("http://localhost:" + port + "/");
@@ -244,14 +256,28 @@ namespace WebHost
             {
                 var ctx = listener.GetContext();
                 // One new thread per request: only then do Response.End and Server.Transfer end the page as under IIS.
-                new Thread(() => Serve(host, ctx)) { IsBackground = true }.Start();
+                new Thread(() => Serve(ctx)) { IsBackground = true }.Start();
             }
         }
 
-        static void Serve(Host host, HttpListenerContext ctx)
+        static string physicalDir;
+        static Host host;
+        static readonly object gate = new object();
+
+        static void Serve(HttpListenerContext ctx)
         {
             var conn = new Connection(ctx);
-            try { host.Process(conn); }
+            var h = host;
+            try
+            {
+                try { h.Process(conn); }
+                catch (AppDomainUnloadedException)
+                {
+                    // ASP.NET unloads its domain when web.config or bin/ changes: start a new one and retry.
+                    lock (gate) if (host == h) host = (Host)ApplicationHost.CreateApplicationHost(typeof(Host), "/", physicalDir);
+                    host.Process(conn);
+                }
+            }
             catch (Exception e)
             {
                 Console.Error.WriteLine(e);

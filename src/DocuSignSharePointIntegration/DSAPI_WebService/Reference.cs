@@ -1,4 +1,87 @@
 namespace DocuSignSharePointIntegration.DSAPI_WebService {
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "4.0.30319.225")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Web.Services.WebServiceBindingAttribute(Name="APIServiceSoap", Namespace="http://www.docusign.net/API/3.0")]
+    public partial class APIService : System.Web.Services.Protocols.SoapHttpClientProtocol {
+        
+        public APIService() {
+            this.Url = "https://www.docusign.net/api/3.0/dsapi.asmx";
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://www.docusign.net/API/3.0/CreateEnvelope", RequestNamespace="http://www.docusign.net/API/3.0", ResponseNamespace="http://www.docusign.net/API/3.0", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [return: System.Xml.Serialization.XmlElementAttribute("CreateEnvelopeResult")]
+        public EnvelopeStatus CreateEnvelope(Envelope Envelope) {
+            object[] results = this.Invoke("CreateEnvelope", new object[] {
+                        Envelope});
+            return ((EnvelopeStatus)(results[0]));
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://www.docusign.net/API/3.0/CreateAndSendEnvelope", RequestNamespace="http://www.docusign.net/API/3.0", ResponseNamespace="http://www.docusign.net/API/3.0", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [return: System.Xml.Serialization.XmlElementAttribute("CreateAndSendEnvelopeResult")]
+        public EnvelopeStatus CreateAndSendEnvelope(Envelope Envelope) {
+            object[] results = this.Invoke("CreateAndSendEnvelope", new object[] {
+                        Envelope});
+            return ((EnvelopeStatus)(results[0]));
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://www.docusign.net/API/3.0/RequestSenderToken", RequestNamespace="http://www.docusign.net/API/3.0", ResponseNamespace="http://www.docusign.net/API/3.0", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [return: System.Xml.Serialization.XmlElementAttribute("RequestSenderTokenResult")]
+        public string RequestSenderToken(string EnvelopeID, string AccountID, string ReturnURL) {
+            object[] results = this.Invoke("RequestSenderToken", new object[] {
+                        EnvelopeID,
+                        AccountID,
+                        ReturnURL});
+            return ((string)(results[0]));
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://www.docusign.net/API/3.0/RequestRecipientToken", RequestNamespace="http://www.docusign.net/API/3.0", ResponseNamespace="http://www.docusign.net/API/3.0", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [return: System.Xml.Serialization.XmlElementAttribute("RequestRecipientTokenResult")]
+        public string RequestRecipientToken(string EnvelopeID, string ClientUserID, string Username, string Email, RequestRecipientTokenAuthenticationAssertion AuthenticationAssertion, RequestRecipientTokenClientURLs ClientURLs) {
+            object[] results = this.Invoke("RequestRecipientToken", new object[] {
+                        EnvelopeID,
+                        ClientUserID,
+                        Username,
+                        Email,
+                        AuthenticationAssertion,
+                        ClientURLs});
+            return ((string)(results[0]));
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://www.docusign.net/API/3.0/RequestStatusCodes", RequestNamespace="http://www.docusign.net/API/3.0", ResponseNamespace="http://www.docusign.net/API/3.0", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [return: System.Xml.Serialization.XmlElementAttribute("RequestStatusCodesResult")]
+        public FilteredEnvelopeStatusChanges RequestStatusCodes(EnvelopeStatusFilter EnvelopeStatusFilter) {
+            object[] results = this.Invoke("RequestStatusCodes", new object[] {
+                        EnvelopeStatusFilter});
+            return ((FilteredEnvelopeStatusChanges)(results[0]));
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://www.docusign.net/API/3.0/RequestDocumentPDFsEx", RequestNamespace="http://www.docusign.net/API/3.0", ResponseNamespace="http://www.docusign.net/API/3.0", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [return: System.Xml.Serialization.XmlElementAttribute("RequestDocumentPDFsExResult")]
+        public DocumentPDFs RequestDocumentPDFsEx(string EnvelopeID) {
+            object[] results = this.Invoke("RequestDocumentPDFsEx", new object[] {
+                        EnvelopeID});
+            return ((DocumentPDFs)(results[0]));
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://www.docusign.net/API/3.0/RequestPDF", RequestNamespace="http://www.docusign.net/API/3.0", ResponseNamespace="http://www.docusign.net/API/3.0", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [return: System.Xml.Serialization.XmlElementAttribute("RequestPDFResult")]
+        public EnvelopePDF RequestPDF(string EnvelopeID) {
+            object[] results = this.Invoke("RequestPDF", new object[] {
+                        EnvelopeID});
+            return ((EnvelopePDF)(results[0]));
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://www.docusign.net/API/3.0/RequestPDFWithCert", RequestNamespace="http://www.docusign.net/API/3.0", ResponseNamespace="http://www.docusign.net/API/3.0", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [return: System.Xml.Serialization.XmlElementAttribute("RequestPDFWithCertResult")]
+        public EnvelopePDF RequestPDFWithCert(string EnvelopeID, bool AddWaterMark) {
+            object[] results = this.Invoke("RequestPDFWithCert", new object[] {
+                        EnvelopeID,
+                        AddWaterMark});
+            return ((EnvelopePDF)(results[0]));
+        }
+    }
+
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
     [System.SerializableAttribute()]
@@ -1510,5 +1593,589 @@ namespace DocuSignSharePointIntegration.DSAPI_WebService {
                 this.recipientNameField = value;
             }
         }
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public partial class Envelope {
+        
+        private string accountIdField;
+        
+        private Document[] documentsField;
+        
+        private Recipient[] recipientsField;
+        
+        private string subjectField;
+        
+        private string emailBlurbField;
+        
+        private CustomField[] customFieldsField;
+        
+        public string AccountId {
+            get {
+                return this.accountIdField;
+            }
+            set {
+                this.accountIdField = value;
+            }
+        }
+        
+        [System.Xml.Serialization.XmlArrayItemAttribute(IsNullable=false)]
+        public Document[] Documents {
+            get {
+                return this.documentsField;
+            }
+            set {
+                this.documentsField = value;
+            }
+        }
+        
+        [System.Xml.Serialization.XmlArrayItemAttribute(IsNullable=false)]
+        public Recipient[] Recipients {
+            get {
+                return this.recipientsField;
+            }
+            set {
+                this.recipientsField = value;
+            }
+        }
+        
+        public string Subject {
+            get {
+                return this.subjectField;
+            }
+            set {
+                this.subjectField = value;
+            }
+        }
+        
+        public string EmailBlurb {
+            get {
+                return this.emailBlurbField;
+            }
+            set {
+                this.emailBlurbField = value;
+            }
+        }
+        
+        [System.Xml.Serialization.XmlArrayItemAttribute(IsNullable=false)]
+        public CustomField[] CustomFields {
+            get {
+                return this.customFieldsField;
+            }
+            set {
+                this.customFieldsField = value;
+            }
+        }
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public partial class Document {
+        
+        private string idField;
+        
+        private string nameField;
+        
+        private byte[] pDFBytesField;
+        
+        private string fileExtensionField;
+        
+        [System.Xml.Serialization.XmlElementAttribute(DataType="positiveInteger")]
+        public string ID {
+            get {
+                return this.idField;
+            }
+            set {
+                this.idField = value;
+            }
+        }
+        
+        public string Name {
+            get {
+                return this.nameField;
+            }
+            set {
+                this.nameField = value;
+            }
+        }
+        
+        [System.Xml.Serialization.XmlElementAttribute(DataType="base64Binary")]
+        public byte[] PDFBytes {
+            get {
+                return this.pDFBytesField;
+            }
+            set {
+                this.pDFBytesField = value;
+            }
+        }
+        
+        public string FileExtension {
+            get {
+                return this.fileExtensionField;
+            }
+            set {
+                this.fileExtensionField = value;
+            }
+        }
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public partial class Recipient {
+        
+        private string idField;
+        
+        private string userNameField;
+        
+        private string emailField;
+        
+        private RecipientTypeCode typeField;
+        
+        private ushort routingOrderField;
+        
+        private bool routingOrderFieldSpecified;
+        
+        [System.Xml.Serialization.XmlElementAttribute(DataType="positiveInteger")]
+        public string ID {
+            get {
+                return this.idField;
+            }
+            set {
+                this.idField = value;
+            }
+        }
+        
+        public string UserName {
+            get {
+                return this.userNameField;
+            }
+            set {
+                this.userNameField = value;
+            }
+        }
+        
+        public string Email {
+            get {
+                return this.emailField;
+            }
+            set {
+                this.emailField = value;
+            }
+        }
+        
+        public RecipientTypeCode Type {
+            get {
+                return this.typeField;
+            }
+            set {
+                this.typeField = value;
+            }
+        }
+        
+        public ushort RoutingOrder {
+            get {
+                return this.routingOrderField;
+            }
+            set {
+                this.routingOrderField = value;
+            }
+        }
+        
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool RoutingOrderSpecified {
+            get {
+                return this.routingOrderFieldSpecified;
+            }
+            set {
+                this.routingOrderFieldSpecified = value;
+            }
+        }
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public partial class CustomField {
+        
+        private string nameField;
+        
+        private string showField;
+        
+        private string requiredField;
+        
+        private string valueField;
+        
+        private CustomFieldType customFieldTypeField;
+        
+        public string Name {
+            get {
+                return this.nameField;
+            }
+            set {
+                this.nameField = value;
+            }
+        }
+        
+        public string Show {
+            get {
+                return this.showField;
+            }
+            set {
+                this.showField = value;
+            }
+        }
+        
+        public string Required {
+            get {
+                return this.requiredField;
+            }
+            set {
+                this.requiredField = value;
+            }
+        }
+        
+        public string Value {
+            get {
+                return this.valueField;
+            }
+            set {
+                this.valueField = value;
+            }
+        }
+        
+        public CustomFieldType CustomFieldType {
+            get {
+                return this.customFieldTypeField;
+            }
+            set {
+                this.customFieldTypeField = value;
+            }
+        }
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public partial class EnvelopeStatus {
+        
+        private string envelopeIDField;
+        
+        private EnvelopeStatusCode statusField;
+        
+        public string EnvelopeID {
+            get {
+                return this.envelopeIDField;
+            }
+            set {
+                this.envelopeIDField = value;
+            }
+        }
+        
+        public EnvelopeStatusCode Status {
+            get {
+                return this.statusField;
+            }
+            set {
+                this.statusField = value;
+            }
+        }
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public partial class EnvelopeStatusFilter {
+        
+        private string accountIdField;
+        
+        private EnvelopeStatusFilterBeginDateTime beginDateTimeField;
+        
+        private string[] envelopeIdsField;
+        
+        private string startAtIndexField;
+        
+        public string AccountId {
+            get {
+                return this.accountIdField;
+            }
+            set {
+                this.accountIdField = value;
+            }
+        }
+        
+        public EnvelopeStatusFilterBeginDateTime BeginDateTime {
+            get {
+                return this.beginDateTimeField;
+            }
+            set {
+                this.beginDateTimeField = value;
+            }
+        }
+        
+        [System.Xml.Serialization.XmlArrayItemAttribute("EnvelopeId", IsNullable=false)]
+        public string[] EnvelopeIds {
+            get {
+                return this.envelopeIdsField;
+            }
+            set {
+                this.envelopeIdsField = value;
+            }
+        }
+        
+        [System.Xml.Serialization.XmlElementAttribute(DataType="nonNegativeInteger")]
+        public string StartAtIndex {
+            get {
+                return this.startAtIndexField;
+            }
+            set {
+                this.startAtIndexField = value;
+            }
+        }
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public partial class EnvelopeStatusFilterBeginDateTime {
+        
+        private System.DateTime valueField;
+        
+        [System.Xml.Serialization.XmlTextAttribute()]
+        public System.DateTime Value {
+            get {
+                return this.valueField;
+            }
+            set {
+                this.valueField = value;
+            }
+        }
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public partial class FilteredEnvelopeStatusChanges {
+        
+        private int resultSetSizeField;
+        
+        private EnvelopeStatusChange[] envelopeStatusChangesField;
+        
+        public int ResultSetSize {
+            get {
+                return this.resultSetSizeField;
+            }
+            set {
+                this.resultSetSizeField = value;
+            }
+        }
+        
+        [System.Xml.Serialization.XmlArrayItemAttribute(IsNullable=false)]
+        public EnvelopeStatusChange[] EnvelopeStatusChanges {
+            get {
+                return this.envelopeStatusChangesField;
+            }
+            set {
+                this.envelopeStatusChangesField = value;
+            }
+        }
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public partial class EnvelopeStatusChange {
+        
+        private string envelopeIDField;
+        
+        private EnvelopeStatusCode statusField;
+        
+        public string EnvelopeID {
+            get {
+                return this.envelopeIDField;
+            }
+            set {
+                this.envelopeIDField = value;
+            }
+        }
+        
+        public EnvelopeStatusCode Status {
+            get {
+                return this.statusField;
+            }
+            set {
+                this.statusField = value;
+            }
+        }
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public partial class DocumentPDFs {
+        
+        private DocumentPDF[] documentPDFField;
+        
+        [System.Xml.Serialization.XmlElementAttribute("DocumentPDF")]
+        public DocumentPDF[] DocumentPDF {
+            get {
+                return this.documentPDFField;
+            }
+            set {
+                this.documentPDFField = value;
+            }
+        }
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public partial class DocumentPDF {
+        
+        private string nameField;
+        
+        public string Name {
+            get {
+                return this.nameField;
+            }
+            set {
+                this.nameField = value;
+            }
+        }
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    public partial class EnvelopePDF {
+        
+        private byte[] pDFBytesField;
+        
+        [System.Xml.Serialization.XmlElementAttribute(DataType="base64Binary")]
+        public byte[] PDFBytes {
+            get {
+                return this.pDFBytesField;
+            }
+            set {
+                this.pDFBytesField = value;
+            }
+        }
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    public enum RecipientTypeCode {
+        
+        Signer,
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    public enum CustomFieldType {
+        
+        Text,
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    public enum EnvelopeStatusCode {
+        
+        Any,
+        
+        Voided,
+        
+        Created,
+        
+        Deleted,
+        
+        Sent,
+        
+        Delivered,
+        
+        Signed,
+        
+        Completed,
+        
+        Declined,
+        
+        TimedOut,
+        
+        Template,
+        
+        Processing,
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    public enum RequestRecipientTokenAuthenticationAssertionAuthenticationMethod {
+        
+        Password,
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    public enum TabTypeCode {
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    public enum UnitTypeCode {
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    public enum CustomTabType {
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    public enum Font {
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    public enum FontColor {
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.225")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.docusign.net/API/3.0")]
+    [System.SerializableAttribute()]
+    public enum FontSize {
     }
 }
