@@ -15,6 +15,6 @@ cp -r src/DocuSignSharePointIntegration/Features/ScriptsFeature $S/FEATURES/
 cp example/site/web.config $S/; cp example/farm.xml $S/App_Data/
 if [ -d stubs/SignatureService/bin ]; then
   cp stubs/SignatureService/bin/Debug/net48/*.dll stubs/WebHost/bin/Debug/net48/WebHost.exe $V/bin/
-  (cd stubs/SignatureService && cp *.asmx *.aspx web.config ../../$V/ 2>/dev/null || true)
+  cp stubs/SignatureService/web.config $V/; cp -r stubs/SignatureService/api $V/
   cp example/service-data.xml $V/App_Data/
 fi

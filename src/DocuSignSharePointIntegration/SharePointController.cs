@@ -2459,7 +2459,8 @@ namespace DocuSignSharePointIntegration
 			        StaticUtils.LogMessage("error", "AttachAccount:  Account requires additonal Settings.  SettingsMissing: " + missingSettings);
 			    }
 				
-				ret = true;
+				// Missing settings send the caller to the AskToUpdateSettings prompt.
+				ret = (missingSettings.Length == 0);
 			}
 			catch(DocuSignException dse)
 			{

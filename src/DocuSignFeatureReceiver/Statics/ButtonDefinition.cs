@@ -1,6 +1,5 @@
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Administration;
-using Microsoft.SharePoint.Navigation;
 using System.Web;
 using Microsoft.Office.Server.UserProfiles;
 using System.Security.Permissions;

@@ -581,7 +581,7 @@ namespace DocuSignSharePointIntegration.Layouts.DocuSignSharePointIntegration
                         }
 
                         string strPage = sharePointSetupUrl.Substring(0, ind) + SettingsPage;        // get the portion up to DocuSign.aspx
-                        UriBuilder builder = new UriBuilder(Request.Url.Scheme, Request.Url.Host);
+                        UriBuilder builder = new UriBuilder(Request.Url.Scheme, Request.Url.Host, Request.Url.Port);
                         builder.Path = strPage;
                         builder.Query = encodedOnFinishQueryString;
 

@@ -1,6 +1,6 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="DocuSignSharePointIntegration.Layouts.DocuSignSharePointIntegration.DocuSignSettings" %>
 <html>
-<head><title>DocuSign Settings</title><script type="text/javascript" src="DocuSign.js"></script></head>
+<head><title>DocuSign Settings</title></head>
 <body>
 <form id="DocuSignSettingsForm" runat="server">
 <h2>DocuSign Settings</h2>

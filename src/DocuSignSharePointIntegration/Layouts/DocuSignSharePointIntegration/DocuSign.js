@@ -1,0 +1,131 @@
+// DocuSign client script: ribbon commands and their enable checks, the item dialogs the pages
+// open, and the return to the page that started a request.
+
+function docusign_Web() {
+    return _spPageContextInfo.webServerRelativeUrl.replace(/\/$/, '');
+}
+
+// Opens DocuSignSend.aspx with a user request for the current list (and the selected items).
+function docusign_OpenRequest(userRequest, withItems) {
+    var url = docusign_Web() + '/_layouts/DocuSignSharePointIntegration/DocuSignSend.aspx?userRequest=' + userRequest +
+        '&ListId=' + encodeURIComponent(SP.ListOperation.Selection.getSelectedList() || '') +
+        '&ItemURL=' + encodeURIComponent(window.location.pathname);
+    if (withItems) {
+        var ids = [], items = SP.ListOperation.Selection.getSelectedItems();
+        for (var i = 0; i < items.length; i++) ids.push(items[i].id);
+        url += '&ItemId=' + ids.join(',');
+    }
+    window.location.href = url + '&onFinishURL=' + encodeURIComponent(window.location.href);
+}
+
+function docusign_SendWithDocuSign() { docusign_OpenRequest('SendWithDocuSign', true); }
+function docusign_SignWithDocuSign() { docusign_OpenRequest('SignWithDocuSign', true); }
+function docusign_ViewEnvelopeStatus() { docusign_OpenRequest('UpdateEnvelopeStatus', false); }
+function docusign_resetDocuSignConfiguration() { docusign_OpenRequest('ResetDocusignConfiguration', false); }
+function docusign_SetCredentials() { docusign_OpenRequest('SetCredentials', false); }
+
+function docusign_EnableSendWithDocuSign() { return SP.ListOperation.Selection.getSelectedItems().length > 0; }
+function docusign_EnableSignWithDocuSign() { return SP.ListOperation.Selection.getSelectedItems().length > 0; }
+function docusign_EnableViewStatus() { return true; }
+function docusign_EnableResetConfiguration() { return true; }
+function docusign_EnableCredentials() { return true; }
+
+function docusign_SetParentWindowLocation(url) {
+    window.top.location.href = url;
+}
+
+// Sends a request to listdata.svc; done(json) is called on success.
+function docusign_ListData(method, path, body, done) {
+    var xhr = new XMLHttpRequest();
+    xhr.open(method == 'MERGE' ? 'POST' : method, docusign_Web() + '/_vti_bin/listdata.svc/' + path, true);
+    xhr.setRequestHeader('Accept', 'application/json');
+    xhr.setRequestHeader('Content-Type', 'application/json');
+    if (method == 'MERGE') xhr.setRequestHeader('X-HTTP-Method', 'MERGE');
+    xhr.onreadystatechange = function () {
+        if (xhr.readyState != 4) return;
+        if (xhr.status >= 200 && xhr.status < 300) done(xhr.responseText ? JSON.parse(xhr.responseText) : null);
+        else alert('DocuSign: the SharePoint list could not be updated (' + xhr.status + ').');
+    };
+    xhr.send(body ? JSON.stringify(body) : null);
+}
+
+// Writes the current user's "DocuSign User" row as the pages read it, then calls done().
+function docusign_SaveUser(login, password, firstName, lastName, companyName, done) {
+    var userId = _spPageContextInfo.userId;
+    var row = {
+        Email: login, FirstName: firstName, LastName: lastName,
+        Attributes: 'Password:' + encodeURIComponent(btoa(unescape(encodeURIComponent(password)))) +
+            ';firstName:' + encodeURIComponent(firstName) + ';lastName:' + encodeURIComponent(lastName) +
+            ';companyName:' + encodeURIComponent(companyName || '') + ';'
+    };
+    docusign_ListData('GET', 'DocuSignUser?$filter=SharePointUserID eq ' + userId, null, function (json) {
+        var rows = json.d.results || json.d;
+        if (rows.length > 0) {
+            docusign_ListData('MERGE', 'DocuSignUser(' + rows[0].Id + ')', row, done);
+        } else {
+            row.Title = login;
+            row.SharePointUserID = userId;
+            docusign_ListData('POST', 'DocuSignUser', row, done);
+        }
+    });
+}
+
+// A plain dialog: fields is a list of [id, label, type, value]; ok(values) gets the entries.
+function docusign_Dialog(title, html, fields, ok, cancel) {
+    var box = document.createElement('div');
+    box.id = 'docusign-dialog';
+    box.style.cssText = 'position:fixed;top:15%;left:30%;width:40%;padding:1em;background:#fff;border:2px solid #333;z-index:1000';
+    var content = '<h3>' + title + '</h3>' + (html || '');
+    for (var i = 0; i < fields.length; i++) {
+        content += '<p><label>' + fields[i][1] + ' <input id="docusign-' + fields[i][0] + '" type="' + fields[i][2] + '"></label></p>';
+    }
+    box.innerHTML = content + '<p><button id="docusign-ok">OK</button> <button id="docusign-cancel">Cancel</button></p>';
+    document.body.appendChild(box);
+    for (var j = 0; j < fields.length; j++) {
+        var input = document.getElementById('docusign-' + fields[j][0]);
+        if (fields[j][2] == 'checkbox') input.checked = !!fields[j][3]; else input.value = fields[j][3] || '';
+    }
+    document.getElementById('docusign-ok').onclick = function () {
+        var values = {};
+        for (var k = 0; k < fields.length; k++) {
+            var field = document.getElementById('docusign-' + fields[k][0]);
+            values[fields[k][0]] = fields[k][2] == 'checkbox' ? field.checked : field.value;
+        }
+        ok(values);
+        return false;
+    };
+    document.getElementById('docusign-cancel').onclick = function () { cancel(); return false; };
+}
+
+function docusign_GoBack() {
+    window.history.length > 1 ? window.history.back() : (window.location.href = docusign_Web() + '/');
+}
+
+// Asks for the account login; the choice of a new account turns the request into ProvisionAccount.
+function docusign_ShowLoginDialog(action, url) {
+    docusign_Dialog('DocuSign Account', '<p>Enter the DocuSign account login for this site, or create a new account.</p>',
+        [['login', 'Login (email)', 'text'], ['password', 'Password', 'password'], ['firstName', 'First name', 'text'],
+         ['lastName', 'Last name', 'text'], ['newAccount', 'Create a new account', 'checkbox'], ['companyName', 'Company name', 'text']],
+        function (v) {
+            var next = decodeURIComponent(url);
+            if (v.newAccount) next = next.replace('action=' + action, 'action=ProvisionAccount');
+            docusign_SaveUser(v.login, v.password, v.firstName, v.lastName, v.companyName, function () { window.location.href = next; });
+        }, docusign_GoBack);
+}
+
+// Asks for the DocuSign login of the current user, an existing or a new member of the account.
+function docusign_ShowProvisionDialog(action, url, firstName, lastName, email) {
+    docusign_Dialog('DocuSign User', '<p>Enter your DocuSign login, or a new one to be added to the account.</p>',
+        [['login', 'Login (email)', 'text', email], ['password', 'Password', 'password'],
+         ['firstName', 'First name', 'text', firstName], ['lastName', 'Last name', 'text', lastName]],
+        function (v) {
+            docusign_SaveUser(v.login, v.password, v.firstName, v.lastName, '', function () { window.location.href = decodeURIComponent(url); });
+        }, docusign_GoBack);
+}
+
+function docusign_PromptDialog(title, message, url) {
+    var next = decodeURIComponent(url);
+    docusign_Dialog(title, '<p>' + message + '</p>', [],
+        function () { window.location.href = next + '&userResponse=OK'; },
+        function () { window.location.href = next + '&userResponse=Cancel'; });
+}
