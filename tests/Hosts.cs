@@ -45,7 +45,7 @@ namespace Tests
             processes.Add(process);
             string line;
             while ((line = process.StandardOutput.ReadLine()) != null && !line.StartsWith("Listening")) { }
-            process.BeginOutputReadLine();
+            new System.Threading.Thread(() => process.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
         }
 
         static int FreePort()
@@ -76,6 +76,11 @@ namespace Tests
 
         /// <summary>The farm as /_vti_bin/farm.xml shows it.</summary>
         public XElement Farm() { return XElement.Parse(new Browser(this).Get(Site + "/_vti_bin/farm.xml").Body); }
+
+        public string ListId(string title)
+        {
+            return Farm().Descendants("List").First(l => (string)l.Attribute("Title") == title).Attribute("Id").Value;
+        }
 
         public XElement ServiceState() { return XElement.Parse(new Browser(this).Get(Service + "/state.xml").Body); }
     }
@@ -152,7 +157,7 @@ namespace Tests
             return new Reply {
                 Status = response.StatusCode, Url = request.RequestUri,
                 Body = response.Content.ReadAsStringAsync().Result,
-                Location = response.Headers.Location == null ? null : new Uri(request.RequestUri, response.Headers.Location).ToString()
+                Location = response.Headers.Location == null ? null : new Uri(request.RequestUri, response.Headers.Location).AbsoluteUri
             };
         }
 
