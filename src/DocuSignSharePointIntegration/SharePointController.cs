@@ -1188,7 +1188,7 @@ namespace DocuSignSharePointIntegration
 					url = GetURLForNewAction("AskToUpdateSettings");
 					// The settings list and the name of the failing action go into the query, so
 					// UpdateAccountSettings can act on the user's answer.
-					url = url + "&missingSettings=Settings to be enabled are: " + missingSettings + "&failingAction=AttachAccount";
+					url = url + "&missingSettings=" + missingSettings + "&failingAction=AttachAccount";
 					this.HideProgressDialog(url);
 					return false;
 				}
@@ -2968,6 +2968,7 @@ namespace DocuSignSharePointIntegration
 							    StaticUtils.LogMessage("error", "GetSelections:  Error converting " + curDocStr + "to an integer: " + e.Message);
 							}
 						}
+						Array.Resize(ref itemIds, numItems);
 					}
 				}
 

@@ -1,17 +1,26 @@
-// DocuSign client script: ribbon commands and their enable checks, the item dialogs the pages
-// open, and the return to the page that started a request.
+// DocuSign client script (ScriptLink on every page): ribbon commands and their enable checks,
+// the dialogs DocuSignSend.aspx opens, listdata.svc helpers, and the return to the calling page.
 
 function docusign_Web() {
     return _spPageContextInfo.webServerRelativeUrl.replace(/\/$/, '');
 }
 
-// Opens DocuSignSend.aspx with a user request for the current list (and the selected items).
+// URLs from GetURLForNewAction carry their query URL-encoded as a whole ('+' = space).
+function docusign_Decode(url) {
+    return decodeURIComponent(String(url).replace(/\+/g, ' '));
+}
+
+function docusign_Selected() {
+    return SP.ListOperation.Selection.getSelectedItems();
+}
+
+// Opens DocuSignSend.aspx with a user request for the current list (and, to send, the selected items).
 function docusign_OpenRequest(userRequest, withItems) {
     var url = docusign_Web() + '/_layouts/DocuSignSharePointIntegration/DocuSignSend.aspx?userRequest=' + userRequest +
         '&ListId=' + encodeURIComponent(SP.ListOperation.Selection.getSelectedList() || '') +
-        '&ItemURL=' + encodeURIComponent(window.location.pathname);
+        '&ItemURL=' + encodeURIComponent(decodeURIComponent(window.location.pathname));
     if (withItems) {
-        var ids = [], items = SP.ListOperation.Selection.getSelectedItems();
+        var ids = [], items = docusign_Selected();
         for (var i = 0; i < items.length; i++) ids.push(items[i].id);
         url += '&ItemId=' + ids.join(',');
     }
@@ -24,8 +33,13 @@ function docusign_ViewEnvelopeStatus() { docusign_OpenRequest('UpdateEnvelopeSta
 function docusign_resetDocuSignConfiguration() { docusign_OpenRequest('ResetDocusignConfiguration', false); }
 function docusign_SetCredentials() { docusign_OpenRequest('SetCredentials', false); }
 
-function docusign_EnableSendWithDocuSign() { return SP.ListOperation.Selection.getSelectedItems().length > 0; }
-function docusign_EnableSignWithDocuSign() { return SP.ListOperation.Selection.getSelectedItems().length > 0; }
+// Sending and signing need one or more documents selected (no folders).
+function docusign_EnableSendWithDocuSign() {
+    var items = docusign_Selected();
+    for (var i = 0; i < items.length; i++) if (items[i].fsObjType == 1) return false;
+    return items.length > 0;
+}
+function docusign_EnableSignWithDocuSign() { return docusign_EnableSendWithDocuSign(); }
 function docusign_EnableViewStatus() { return true; }
 function docusign_EnableResetConfiguration() { return true; }
 function docusign_EnableCredentials() { return true; }
@@ -50,20 +64,20 @@ function docusign_ListData(method, path, body, done) {
 }
 
 // Writes the current user's "DocuSign User" row as the pages read it, then calls done().
-function docusign_SaveUser(login, password, firstName, lastName, companyName, done) {
+function docusign_SaveUser(v, done) {
     var userId = _spPageContextInfo.userId;
     var row = {
-        Email: login, FirstName: firstName, LastName: lastName,
-        Attributes: 'Password:' + encodeURIComponent(btoa(unescape(encodeURIComponent(password)))) +
-            ';firstName:' + encodeURIComponent(firstName) + ';lastName:' + encodeURIComponent(lastName) +
-            ';companyName:' + encodeURIComponent(companyName || '') + ';'
+        Email: v.login, FirstName: v.firstName, LastName: v.lastName,
+        Attributes: 'Password:' + encodeURIComponent(btoa(unescape(encodeURIComponent(v.password)))) +
+            ';firstName:' + encodeURIComponent(v.firstName) + ';lastName:' + encodeURIComponent(v.lastName) +
+            ';companyName:' + encodeURIComponent(v.companyName || '') + ';'
     };
     docusign_ListData('GET', 'DocuSignUser?$filter=SharePointUserID eq ' + userId, null, function (json) {
-        var rows = json.d.results || json.d;
+        var rows = json.d.results;
         if (rows.length > 0) {
             docusign_ListData('MERGE', 'DocuSignUser(' + rows[0].Id + ')', row, done);
         } else {
-            row.Title = login;
+            row.Title = _spPageContextInfo.userLoginName;
             row.SharePointUserID = userId;
             docusign_ListData('POST', 'DocuSignUser', row, done);
         }
@@ -72,59 +86,67 @@ function docusign_SaveUser(login, password, firstName, lastName, companyName, do
 
 // A plain dialog: fields is a list of [id, label, type, value]; ok(values) gets the entries.
 function docusign_Dialog(title, html, fields, ok, cancel) {
-    var box = document.createElement('div');
+    var box = document.createElement('form');
     box.id = 'docusign-dialog';
-    box.style.cssText = 'position:fixed;top:15%;left:30%;width:40%;padding:1em;background:#fff;border:2px solid #333;z-index:1000';
+    box.style.cssText = 'position:fixed;top:10%;left:25%;width:50%;padding:1em 1.5em;background:#fff;border:1px solid #555;' +
+        'box-shadow:0 4px 16px rgba(0,0,0,.3);font:14px sans-serif;z-index:1000';
     var content = '<h3>' + title + '</h3>' + (html || '');
     for (var i = 0; i < fields.length; i++) {
-        content += '<p><label>' + fields[i][1] + ' <input id="docusign-' + fields[i][0] + '" type="' + fields[i][2] + '"></label></p>';
+        content += '<p><label>' + (fields[i][2] == 'checkbox' ? '' : fields[i][1] + '<br/>') + '<input id="docusign-' + fields[i][0] +
+            '" type="' + fields[i][2] + '" style="' + (fields[i][2] == 'checkbox' ? '' : 'width:95%') + '"/>' +
+            (fields[i][2] == 'checkbox' ? ' ' + fields[i][1] : '') + '</label></p>';
     }
-    box.innerHTML = content + '<p><button id="docusign-ok">OK</button> <button id="docusign-cancel">Cancel</button></p>';
+    box.innerHTML = content + '<p><button id="docusign-ok" type="submit">OK</button> <button id="docusign-cancel" type="button">Cancel</button></p>';
     document.body.appendChild(box);
     for (var j = 0; j < fields.length; j++) {
         var input = document.getElementById('docusign-' + fields[j][0]);
         if (fields[j][2] == 'checkbox') input.checked = !!fields[j][3]; else input.value = fields[j][3] || '';
     }
-    document.getElementById('docusign-ok').onclick = function () {
+    box.onsubmit = function () {
         var values = {};
         for (var k = 0; k < fields.length; k++) {
             var field = document.getElementById('docusign-' + fields[k][0]);
             values[fields[k][0]] = fields[k][2] == 'checkbox' ? field.checked : field.value;
         }
+        document.getElementById('docusign-ok').disabled = true;
         ok(values);
         return false;
     };
-    document.getElementById('docusign-cancel').onclick = function () { cancel(); return false; };
+    document.getElementById('docusign-cancel').onclick = cancel;
 }
 
-function docusign_GoBack() {
-    window.history.length > 1 ? window.history.back() : (window.location.href = docusign_Web() + '/');
+// Cancel of a dialog: back to the page that started the request (onFinishURL, same site only).
+function docusign_Cancel() {
+    var back = new URLSearchParams(window.location.search).get('onFinishURL');
+    var url = back ? new URL(back, window.location.href) : null;
+    window.location.href = url && url.origin == window.location.origin ? url.href : docusign_Web() + '/';
 }
 
 // Asks for the account login; the choice of a new account turns the request into ProvisionAccount.
 function docusign_ShowLoginDialog(action, url) {
     docusign_Dialog('DocuSign Account', '<p>Enter the DocuSign account login for this site, or create a new account.</p>',
-        [['login', 'Login (email)', 'text'], ['password', 'Password', 'password'], ['firstName', 'First name', 'text'],
-         ['lastName', 'Last name', 'text'], ['newAccount', 'Create a new account', 'checkbox'], ['companyName', 'Company name', 'text']],
+        [['login', 'Login (email)', 'email'], ['password', 'Password', 'password'], ['firstName', 'First name', 'text'],
+         ['lastName', 'Last name', 'text'], ['newAccount', 'Create a new DocuSign account', 'checkbox'],
+         ['companyName', 'Company name (new account)', 'text']],
         function (v) {
-            var next = decodeURIComponent(url);
+            var next = docusign_Decode(url);
             if (v.newAccount) next = next.replace('action=' + action, 'action=ProvisionAccount');
-            docusign_SaveUser(v.login, v.password, v.firstName, v.lastName, v.companyName, function () { window.location.href = next; });
-        }, docusign_GoBack);
+            docusign_SaveUser(v, function () { window.location.href = next; });
+        }, docusign_Cancel);
 }
 
 // Asks for the DocuSign login of the current user, an existing or a new member of the account.
 function docusign_ShowProvisionDialog(action, url, firstName, lastName, email) {
     docusign_Dialog('DocuSign User', '<p>Enter your DocuSign login, or a new one to be added to the account.</p>',
-        [['login', 'Login (email)', 'text', email], ['password', 'Password', 'password'],
+        [['login', 'Login (email)', 'email', email], ['password', 'Password', 'password'],
          ['firstName', 'First name', 'text', firstName], ['lastName', 'Last name', 'text', lastName]],
         function (v) {
-            docusign_SaveUser(v.login, v.password, v.firstName, v.lastName, '', function () { window.location.href = decodeURIComponent(url); });
-        }, docusign_GoBack);
+            docusign_SaveUser(v, function () { window.location.href = docusign_Decode(url); });
+        }, docusign_Cancel);
 }
 
 function docusign_PromptDialog(title, message, url) {
-    var next = decodeURIComponent(url);
+    var next = docusign_Decode(url);
     docusign_Dialog(title, '<p>' + message + '</p>', [],
         function () { window.location.href = next + '&userResponse=OK'; },
         function () { window.location.href = next + '&userResponse=Cancel'; });
