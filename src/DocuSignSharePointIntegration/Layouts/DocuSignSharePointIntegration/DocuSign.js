@@ -44,8 +44,9 @@ function docusign_EnableViewStatus() { return true; }
 function docusign_EnableResetConfiguration() { return true; }
 function docusign_EnableCredentials() { return true; }
 
+// The page (or, after the service's page in the frame, its parent) goes on to url; none = the site.
 function docusign_SetParentWindowLocation(url) {
-    window.top.location.href = url;
+    window.top.location.href = url || docusign_Web() + '/';
 }
 
 // Sends a request to listdata.svc; done(json) is called on success.
@@ -125,7 +126,7 @@ function docusign_Cancel() {
 // Asks for the account login; the choice of a new account turns the request into ProvisionAccount.
 function docusign_ShowLoginDialog(action, url) {
     docusign_Dialog('DocuSign Account', '<p>Enter the DocuSign account login for this site, or create a new account.</p>',
-        [['login', 'Login (email)', 'email'], ['password', 'Password', 'password'], ['firstName', 'First name', 'text'],
+        [['login', 'Login (email)', 'text'], ['password', 'Password', 'password'], ['firstName', 'First name', 'text'],
          ['lastName', 'Last name', 'text'], ['newAccount', 'Create a new DocuSign account', 'checkbox'],
          ['companyName', 'Company name (new account)', 'text']],
         function (v) {
@@ -138,7 +139,7 @@ function docusign_ShowLoginDialog(action, url) {
 // Asks for the DocuSign login of the current user, an existing or a new member of the account.
 function docusign_ShowProvisionDialog(action, url, firstName, lastName, email) {
     docusign_Dialog('DocuSign User', '<p>Enter your DocuSign login, or a new one to be added to the account.</p>',
-        [['login', 'Login (email)', 'email', email], ['password', 'Password', 'password'],
+        [['login', 'Login (email)', 'text', email], ['password', 'Password', 'password'],
          ['firstName', 'First name', 'text', firstName], ['lastName', 'Last name', 'text', lastName]],
         function (v) {
             docusign_SaveUser(v, function () { window.location.href = docusign_Decode(url); });
