@@ -77,10 +77,10 @@ namespace Tests
         /// <summary>The farm as /_vti_bin/farm.xml shows it.</summary>
         public XElement Farm() { return XElement.Parse(new Browser(this).Get(Site + "/_vti_bin/farm.xml").Body); }
 
-        public string ListId(string title)
-        {
-            return Farm().Descendants("List").First(l => (string)l.Attribute("Title") == title).Attribute("Id").Value;
-        }
+        /// <summary>A list as farm.xml shows it.</summary>
+        public XElement List(string title) { return Farm().Descendants("List").Single(l => (string)l.Attribute("Title") == title); }
+
+        public string ListId(string title) { return List(title).Attribute("Id").Value; }
 
         public XElement ServiceState() { return XElement.Parse(new Browser(this).Get(Service + "/state.xml").Body); }
     }

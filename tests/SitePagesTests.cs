@@ -13,16 +13,14 @@ namespace Tests
         const string Layouts = "/_layouts/DocuSignSharePointIntegration/";
         const string Library = "/Shared Documents/Forms/AllItems.aspx";
 
-        static XElement LibraryOf(Hosts hosts) { return hosts.Farm().Descendants("List").First(l => (string)l.Attribute("Title") == "Shared Documents"); }
-
         static string[] ActionTitles(Hosts hosts)
         {
-            return LibraryOf(hosts).Descendants("CustomAction").Select(a => (string)a.Attribute("Title")).OrderBy(t => t).ToArray();
+            return hosts.List("Shared Documents").Descendants("CustomAction").Select(a => (string)a.Attribute("Title")).OrderBy(t => t).ToArray();
         }
 
         static string EnabledProperty(Hosts hosts)
         {
-            return LibraryOf(hosts).Element("RootFolder").Elements("Property").Where(p => (string)p.Attribute("Name") == "DocSign_Enabled")
+            return hosts.List("Shared Documents").Element("RootFolder").Elements("Property").Where(p => (string)p.Attribute("Name") == "DocSign_Enabled")
                 .Select(p => (string)p.Attribute("Value")).FirstOrDefault();
         }
 

@@ -108,7 +108,7 @@ namespace Tests
         /// <summary>A list's rows as farm.xml shows them: field display name to value.</summary>
         public static List<Dictionary<string, string>> Rows(Hosts hosts, string list)
         {
-            return hosts.Farm().Descendants("List").Single(l => (string)l.Attribute("Title") == list).Elements("Item")
+            return hosts.List(list).Elements("Item")
                 .Select(i => i.Elements("Value").ToDictionary(v => (string)v.Attribute("Field"), v => v.Value)).ToList();
         }
     }

@@ -263,7 +263,6 @@ public abstract class SPDiagnosticsServiceBase
     }
 
     // Update registers the service in the farm (GetLocal finds it); Delete, Unprovision and Uncache unregister it.
-    public virtual void Update() => Update(false);
     public virtual void Update(bool ensure) => (Farm ?? SPFarm.Local).Register(this, true);
     public virtual void Delete() => (Farm ?? SPFarm.Local).Register(this, false);
     public virtual void Unprovision() => Delete();

@@ -116,7 +116,6 @@ public class SPSite : IDisposable
     public string ServerRelativeUrl => "/";
     public SPWeb RootWeb => Webs[0];
     public SPWebCollection AllWebs { get { var c = new SPWebCollection(); c.All.AddRange(Webs); return c; } }
-    public SPWeb OpenWeb() => RootWeb;
     public SPWeb OpenWeb(Guid gWebId) => Webs.FirstOrDefault(w => w.ID == gWebId) ?? throw new FileNotFoundException("There is no Web with the ID " + gWebId + ".");
     public SPWeb OpenWeb(string strUrl) => OpenWeb(strUrl, true);
     public SPWeb OpenWeb(string strUrl, bool requireExactUrl)
@@ -201,7 +200,7 @@ public class SPField
             {
                 case "Integer": case "Counter": return s != null ? int.Parse(s.Trim(), Inv) : Convert.ToInt32(v, Inv);
                 case "Number": case "Currency": return Convert.ToDouble(v, Inv);
-                case "Boolean": return s != null ? s == "1" || Same(s, "true") : Convert.ToBoolean(v, Inv);
+                case "Boolean": return s != null ? s == "1" || SPListCollection.Same(s, "true") : Convert.ToBoolean(v, Inv);
                 case "DateTime":
                     if (s == null) return Convert.ToDateTime(v, Inv);
                     Match m = Regex.Match(s, @"^/Date\((-?\d+)[^)]*\)/$");
@@ -215,13 +214,12 @@ public class SPField
             throw new ArgumentException("Invalid " + TypeAsString + " value for field '" + Title + "': " + v, e);
         }
     }
-    static bool Same(string a, string b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
     // CAML Eq / $filter eq: a stored value against a text value of this field's type.
     internal bool Same(object stored, string text)
     {
         object t;
         try { t = Coerce(text); } catch (ArgumentException) { return false; }
-        return stored == null || t == null ? stored == t : stored is string a ? Same(a, (string)t) : stored.Equals(t);
+        return stored == null || t == null ? stored == t : stored is string a ? SPListCollection.Same(a, (string)t) : stored.Equals(t);
     }
 }
 
@@ -250,7 +248,6 @@ public class SPList
     public int ItemCount { get { lock (SPFarm.Sync) return Rows.Count; } }
     public SPRoleDefinitionBindingCollection AllRolesForCurrentUser => ParentWeb.AllRolesForCurrentUser;
     // Items and files (not folders), each a fresh copy: changes count on Update().
-    public SPListItemCollection Items => GetItems();
     public SPListItemCollection GetItems(params string[] fields) => Pick(r => r.Folder == null);
     public SPListItemCollection GetItems(SPQuery query)
     {
@@ -536,7 +533,6 @@ public class SPLongOperation : IDisposable
             + "</div><div id=\"LongOperationTrailingHTML\">" + TrailingHTML + "</div>");
         r.Flush();
     }
-    public void End(string strRedirectPage) => End(strRedirectPage, SPRedirectFlags.Default, HttpContext.Current, null);
     public void End(string strProgressPage, SPRedirectFlags rgfRedirect, HttpContext context, string queryString)
     {
         if (!SPUtility.FirstEnd(context)) return;

@@ -29,7 +29,6 @@ namespace Microsoft.Office.Server.UserProfiles
     {
         public UserProfileManager(SPServiceContext serviceContext) { }
         public UserProfile GetUserProfile(byte[] sid) => Find(u => u.RawSid.SequenceEqual(sid ?? new byte[0]), "SID");
-        public UserProfile GetUserProfile(string accountName) => Find(u => u == SPFarm.Local.FindUser(accountName), accountName);
         static UserProfile Find(Func<SPUser, bool> match, string what)
         {
             SPUser u = SPFarm.Local.Users.FirstOrDefault(match);
@@ -96,8 +95,5 @@ namespace Microsoft.SharePoint.WebControls
         }
     }
 
-    public class InputFormCheckBox : CheckBox
-    {
-        public string LabelText { get => Text; set => Text = value; }
-    }
+    public class InputFormCheckBox : CheckBox { }
 }

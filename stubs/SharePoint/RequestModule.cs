@@ -139,10 +139,7 @@ public class SPRequestModule : IHttpModule
             var values = string.IsNullOrWhiteSpace(body) ? new Dictionary<string, object>() : new JavaScriptSerializer().DeserializeObject(body) as Dictionary<string, object>
                 ?? throw new ArgumentException("The request body must be a JSON object.");
             foreach (KeyValuePair<string, object> kv in values.Where(kv => kv.Key != "__metadata" && kv.Key != "Id"))
-            {
-                SPField f = FieldOf(list, kv.Key);
-                if (!f.ReadOnlyField) item.Values[f.InternalName] = f.Coerce(kv.Value);
-            }
+                item[FieldOf(list, kv.Key).Title] = kv.Value;
             item.Update();
             if (verb != "POST") { ctx.Response.StatusCode = 204; return true; }
             ctx.Response.AddHeader("Location", setUri + "(" + item.ID + ")");

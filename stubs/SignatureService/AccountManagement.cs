@@ -56,7 +56,7 @@ namespace SignatureService
                     return new AddMembersToAccountResponseAddMembersToAccountResult { Error = Err("USER_LACKS_PERMISSIONS", Fault.NoManage) };
                 var results = (Members ?? new Member[0]).Select(n =>
                 {
-                    var old = Store.Members.FirstOrDefault(x => x.AccountId == me.AccountId && Store.Same(x.Email, n.MemberEmailAddress));
+                    var old = Store.MemberOf(me.AccountId, n.MemberEmailAddress);
                     if (old != null)
                         return new MemberResult { UserId = old.UserId, Error = Err("USER_ALREADY_EXISTS_IN_ACCOUNT", "Member Email and User Name already exists in the account.") };
                     if (string.IsNullOrEmpty(n.MemberEmailAddress) || string.IsNullOrEmpty(n.MemberPassword))
@@ -129,7 +129,7 @@ namespace SignatureService
         }
 
         // A new member: may send by default; an admin has every setting; then the specified settings apply.
-        static Person Add(string accountId, Member n, bool admin)
+        internal static Person Add(string accountId, Member n, bool admin)
         {
             var m = new Person { AccountId = accountId, UserId = Guid.NewGuid().ToString(), Email = n.MemberEmailAddress, Password = n.MemberPassword,
                 EncryptedPassword = Store.Secret(), FirstName = n.MemberFirstName, LastName = n.MemberLastName,

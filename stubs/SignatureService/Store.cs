@@ -97,6 +97,9 @@ namespace SignatureService
 
         public static Account AccountOf(string id) { return Accounts.FirstOrDefault(a => Same(a.Id, id)); }
 
+        // The account's member with this email, if any.
+        public static Person MemberOf(string accountId, string email) { return Members.FirstOrDefault(x => x.AccountId == accountId && Same(x.Email, email)); }
+
         // Counts one envelope against the allowance and marks it Sent; returns the refusal text when none remain.
         public static string Send(Env e)
         {
@@ -131,22 +134,6 @@ namespace SignatureService
                     Password = (string)p.Attribute("distributorPassword"), Pgp = (string)p.Attribute("pgp"), Allowed = (int?)p.Attribute("envelopesAllowed") ?? 0 });
             foreach (var p in x.Elements("billingPlan"))
                 Plans.Add(new KeyValuePair<string, string>((string)p.Attribute("id"), (string)p.Attribute("name")));
-            foreach (var e in x.Elements("envelope"))
-            {
-                var env = new Env { Id = (string)e.Attribute("id"), AccountId = (string)e.Attribute("accountId"), SenderUserId = (string)e.Attribute("sender"),
-                    Subject = (string)e.Attribute("subject"), Blurb = (string)e.Attribute("emailBlurb"), Status = (string)e.Attribute("status") ?? "Created",
-                    Changed = (DateTime?)e.Attribute("changed") ?? DateTime.Now };
-                foreach (var s in new[] { "Created", "Sent", "Completed", "Declined", "Voided" })
-                    if (e.Attribute(s.ToLower()) != null) env.Times[s] = (DateTime)e.Attribute(s.ToLower());
-                env.Docs.AddRange(e.Elements("document").Select(d => new Doc { Id = (string)d.Attribute("id"), Name = (string)d.Attribute("name"),
-                    Extension = (string)d.Attribute("extension"), Bytes = Convert.FromBase64String((string)d.Attribute("bytes") ?? "") }));
-                env.Recips.AddRange(e.Elements("recipient").Select(r => new Recip { Id = (string)r.Attribute("id"), UserName = (string)r.Attribute("userName"),
-                    Email = (string)r.Attribute("email"), Type = (string)r.Attribute("type") ?? "Signer", Status = (string)r.Attribute("status") ?? env.Status,
-                    RoutingOrder = (int?)r.Attribute("routingOrder") ?? 1, Time = (DateTime?)r.Attribute("time") }));
-                env.Fields.AddRange(e.Elements("customField").Select(f => new Field { Name = (string)f.Attribute("name"), Value = (string)f.Attribute("value"),
-                    Show = (string)f.Attribute("show"), Required = (string)f.Attribute("required") }));
-                Envelopes.Add(env);
-            }
         }
 
         // An attribute, or nothing for a null value.

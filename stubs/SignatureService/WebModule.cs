@@ -81,14 +81,14 @@ namespace SignatureService
             var results = List(body, "newUsers").Select(u =>
             {
                 string email = Str(u, "email"), name = Str(u, "userName");
-                var old = Store.Members.FirstOrDefault(x => x.AccountId == me.AccountId && Store.Same(x.Email, email));
+                var old = Store.MemberOf(me.AccountId, email);
                 if (old != null)
                     return new { userId = old.UserId, userName = old.UserName, email = old.Email,
                         errorDetails = (object)Error("USER_ALREADY_EXISTS_IN_ACCOUNT", "Member Email and User Name already exists in the account.") };
                 if (string.IsNullOrEmpty(email) || string.IsNullOrEmpty(name))
                     return new { userId = (string)null, userName = name, email, errorDetails = (object)Error("INVALID_USER", "A user needs a userName and an email.") };
-                var m = new Person { AccountId = me.AccountId, UserId = Guid.NewGuid().ToString(), UserName = name, Email = email, FirstName = Str(u, "firstName"),
-                    LastName = Str(u, "lastName"), Password = Str(u, "password") ?? Store.Secret(), EncryptedPassword = Store.Secret(), CanSendEnvelope = true };
+                var m = AccountManagement.Add(me.AccountId, new DocuSignSharePointIntegration.DSAPI_AcctMgmt.Member { MemberEmailAddress = email, MemberUserName = name,
+                    MemberFirstName = Str(u, "firstName"), MemberLastName = Str(u, "lastName"), MemberPassword = Str(u, "password") ?? Store.Secret() }, false);
                 foreach (var s in List(u, "userSettings"))
                 {
                     bool on = string.Equals(Str(s, "value"), "true", StringComparison.OrdinalIgnoreCase);
@@ -100,7 +100,6 @@ namespace SignatureService
                         case "allowsendonbehalfof": m.AllowSendOnBehalfOf = on; break;
                     }
                 }
-                Store.Members.Add(m);
                 created = true;
                 return new { userId = m.UserId, userName = m.UserName, email = m.Email, errorDetails = (object)null };
             }).ToList();
