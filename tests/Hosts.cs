@@ -123,13 +123,12 @@ namespace Tests
         readonly HttpClient client;
         readonly Hosts hosts;
 
-        public Browser(Hosts hosts, string login = null)
+        public Browser(Hosts hosts, string login = "CONTOSO\\owner")
         {
             this.hosts = hosts;
             client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, UseCookies = false });
-            if (login != null)
-                client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(
-                    "Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(login + ":password")));
+            client.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue(
+                "Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(login + ":password")));
         }
 
         public Reply Get(string url) { return Send(new HttpRequestMessage(HttpMethod.Get, Absolute(url))); }

@@ -89,7 +89,7 @@ public class SPFarm
 
     string MapPath(string p) => p.StartsWith("~/") ? Path.Combine(root, p.Substring(2)) : Path.GetFullPath(p);
 
-    // The farm's users; the first one is the user of requests without Basic authentication.
+    // The farm's users; the first one is the user of code run outside a request.
     public List<SPUser> Users { get; } = new List<SPUser>();
     // The one site collection (not SharePoint API, like the members below).
     public SPSite Site { get; private set; }

@@ -15,7 +15,7 @@ using Microsoft.SharePoint.Administration;
 namespace Microsoft.SharePoint.ApplicationRuntime;
 
 // Register under system.web/httpModules. Sets the current user from HTTP Basic authentication (login name,
-// password ignored; none = the farm's first user) and serves, under each web: /_vti_bin/listdata.svc/..., /_vti_bin/farm.xml,
+// password ignored; none or an unknown login = 401 challenge) and serves, under each web: /_vti_bin/listdata.svc/..., /_vti_bin/farm.xml,
 // /_layouts/ManageFeatures.aspx, each list's DefaultViewUrl, and document and attachment URLs.
 public class SPRequestModule : IHttpModule
 {
@@ -31,12 +31,12 @@ public class SPRequestModule : IHttpModule
             try
             {
                 string auth = ctx.Request.Headers["Authorization"];
-                SPUser user = SPFarm.Local.Users[0];
-                if (auth != null && auth.StartsWith("Basic ", StringComparison.OrdinalIgnoreCase)
-                    && (user = SPFarm.Local.FindUser(Encoding.UTF8.GetString(Convert.FromBase64String(auth.Substring(6).Trim())).Split(':')[0])) == null)
+                SPUser user = auth != null && auth.StartsWith("Basic ", StringComparison.OrdinalIgnoreCase)
+                    ? SPFarm.Local.FindUser(Encoding.UTF8.GetString(Convert.FromBase64String(auth.Substring(6).Trim())).Split(':')[0]) : null;
+                if (user == null)
                 {
                     ctx.Response.AddHeader("WWW-Authenticate", "Basic realm=\"SharePoint\"");
-                    Send(ctx, 401, "text/plain", "401 UNAUTHORIZED: no such user");
+                    Send(ctx, 401, "text/plain", "401 UNAUTHORIZED: log in as a user of the farm");
                 }
                 else
                 {

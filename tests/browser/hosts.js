@@ -6,6 +6,7 @@ const fs = require('fs'), net = require('net'), os = require('os'), path = requi
 
 const out = path.resolve(__dirname, '../../out');
 const library = '/Shared%20Documents/Forms/AllItems.aspx';
+const owner = { username: 'CONTOSO\\owner', password: 'any' };
 
 function freePort() {
     return new Promise(resolve => {
@@ -35,7 +36,7 @@ async function start() {
     await serve(root + '/service', servicePort, children);
     await serve(root + '/site', sitePort, children);
     const browser = await chromium.launchPersistentContext(root + '/profile', {
-        executablePath: '/usr/bin/chromium', headless: true,
+        executablePath: '/usr/bin/chromium', headless: true, httpCredentials: owner,
         args: ['--headless', '--no-sandbox', '--disable-gpu', '--disable-quic', '--no-first-run', '--disable-background-networking',
             '--disable-component-update', '--disable-sync']
     });
@@ -45,8 +46,9 @@ async function start() {
     page.on('dialog', dialog => { alerts.push(dialog.message()); dialog.dismiss(); });
     return {
         site, service, page, alerts,
-        // listdata.svc rows of a list, as the site's first user (the site owner)
-        rows: async list => (await (await fetch(site + '/_vti_bin/listdata.svc/' + list, { headers: { Accept: 'application/json' } })).json()).d.results,
+        // listdata.svc rows of a list, as the site owner
+        rows: async list => (await (await fetch(site + '/_vti_bin/listdata.svc/' + list, { headers: { Accept: 'application/json',
+            Authorization: 'Basic ' + Buffer.from(owner.username + ':' + owner.password).toString('base64') } })).json()).d.results,
         close: async () => {
             await browser.close();
             for (const child of children) { child.removeAllListeners('exit'); child.kill(); }
