@@ -68,8 +68,6 @@ public class SPUser
 
 public class SPContext
 {
-    // Current user outside an HTTP request (not SharePoint API); in a request SPRequestModule sets it.
-    [ThreadStatic] public static SPUser ThreadUser;
     public SPSite Site { get; private set; }
     public SPWeb Web { get; private set; }
     public static SPContext Current
@@ -84,7 +82,8 @@ public class SPContext
             return c;
         }
     }
-    internal static SPUser CurrentUser => (HttpContext.Current != null ? HttpContext.Current.Items["SPUser"] as SPUser : ThreadUser) ?? SPFarm.Local.Users[0];
+    // In a request SPRequestModule sets the user; outside one it is the farm's first user.
+    internal static SPUser CurrentUser => HttpContext.Current?.Items["SPUser"] as SPUser ?? SPFarm.Local.Users[0];
 }
 
 public static class SPSecurity
