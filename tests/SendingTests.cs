@@ -36,6 +36,7 @@ namespace Tests
             {
                 var owner = new User(hosts, "CONTOSO\\owner").Open("SendWithDocuSign");
                 Assert.Contains("docusign_ShowLoginDialog(action, url)", owner.Page.Body);
+                Assert.Contains("/DocuSignSend.aspx?action=AttachAccount&userRequest=SendWithDocuSign&ListId=%7b", owner.Page.Body);
                 owner.Login("olivia.owner@contoso.example", "Olivia-pass1", "Olivia", "Owner");
                 Assert.Contains(owner.Pages, p => p.Body.Contains("Attaching DocuSign account..."));
                 Assert.Contains("docusign_PromptDialog('Account Settings Missing'", owner.Page.Body);
@@ -95,12 +96,16 @@ namespace Tests
                 AttachContoso(hosts);
                 var member = new User(hosts, "CONTOSO\\member").Open("SetCredentials", null);
                 Assert.Contains("docusign_ShowProvisionDialog(action, url)", member.Page.Body);
-                member.Login("newbie@contoso.example", "Newbie-pass1", "Mark", "Member");
+                // The names come from the dialog's entries, not from the row's columns.
+                member.Login("newbie@contoso.example", "Newbie<&pass1", "Mark", "Member", namesInRow: false);
                 Assert.Contains(member.Pages, p => p.Body.Contains("Adding DocuSign user to account..."));
                 Assert.Equal(User.Library(hosts), member.At);
                 XElement added = Member(Account(hosts, "Contoso"), "newbie@contoso.example");
-                Assert.Equal(new[] { "true", "true" }, new[] { (string)added.Attribute("CanSendEnvelope"), (string)added.Attribute("AllowSendOnBehalfOf") });
-                Assert.Equal((string)added.Attribute("userId"), MarksRow(hosts)["DocuSign User ID"]);
+                Assert.Equal(new[] { "true", "true", "Mark Member", "Newbie<&pass1" }, new[] { "CanSendEnvelope", "AllowSendOnBehalfOf", "userName", "password" }.Select(a => (string)added.Attribute(a)));
+                Assert.Equal(new[] { (string)added.Attribute("userId"), "Mark", "Member" }, new[] { "DocuSign User ID", "FirstName", "LastName" }.Select(f => MarksRow(hosts)[f]));
+
+                // A password with XML's special characters signs in as it is.
+                Assert.Equal(User.Library(hosts), member.Open("SetCredentials", null).Login("newbie@contoso.example", "Newbie<&pass1", "Mark", "Member").At);
 
                 member.Open("SetCredentials", null).Login("mark.member@contoso.example", "Mark-pass1", "Mark", "Member");
                 Assert.Equal(User.Library(hosts), member.At);
@@ -271,6 +276,11 @@ namespace Tests
                 string settings = "/_layouts/DocuSignSharePointIntegration/DocuSignSend.aspx?action=UpdateSettings&userRequest=UpdateSettings&userResponse=OK&onFinishURL=";
                 // At the end of a long operation the page goes to the site instead.
                 Assert.Equal(hosts.Site + "/", owner.Go(settings + Uri.EscapeDataString(Elsewhere)).At);
+                // So does the return from the service's page, for another host or a script.
+                string complete = "/_layouts/DocuSignSharePointIntegration/DocuSignSend.aspx?action=ActionComplete&onFinishURL=";
+                foreach (string target in new[] { Uri.EscapeDataString(Elsewhere), "javascript:alert(1)" })
+                    Assert.Equal("docusign_SetParentWindowLocation('" + hosts.Site + "')",
+                        Regex.Match(owner.Browser.Get(complete + target).Body, @"docusign_SetParentWindowLocation\('[^']*'\)").Value);
                 Assert.Equal(User.Library(hosts), owner.Open("UpdateEnvelopeStatus", null).At); // this site's own is followed
             }
         }

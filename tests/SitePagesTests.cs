@@ -138,6 +138,9 @@ namespace Tests
                 Reply cancel = browser.PostBack(page, new Dictionary<string, string> { { "CancelButton", "Cancel" } });
                 Assert.Equal(HttpStatusCode.Found, cancel.Status);
                 Assert.Equal(hosts.Site + "/Shared%20Documents/Forms/AllItems.aspx", cancel.Location);
+                // Opened without a return URL, Cancel returns to the site.
+                cancel = browser.PostBack(browser.Get(Layouts + "DocuSignSettings.aspx"), new Dictionary<string, string> { { "CancelButton", "Cancel" } });
+                Assert.Equal(hosts.Site + "/", cancel.Location);
             }
         }
 

@@ -61,17 +61,18 @@ namespace Tests
             if ((m = Regex.Match(page.Body, @"window\.location\.replace\(""(.*?)""\)|docusign_SetParentWindowLocation\('(.*?)'\)")).Success)
                 return Regex.Unescape(m.Groups[1].Value + m.Groups[2].Value);
             if ((m = Regex.Match(page.Body, @"<iframe[^>]*src=""(.*?)""")).Success) return WebUtility.HtmlDecode(m.Groups[1].Value);
-            if ((m = Regex.Match(page.Body, @"var url='(.*?)'")).Success) return Uri.UnescapeDataString(m.Groups[1].Value.Replace('+', ' '));
+            if ((m = Regex.Match(page.Body, @"var url='(.*?)'")).Success) return m.Groups[1].Value;
             return null;
         }
 
-        /// <summary>OK in the login or provision dialog: writes the user's DocuSign User row, then goes on.</summary>
-        public User Login(string email, string password, string firstName, string lastName, string companyName = "", bool newAccount = false)
+        /// <summary>OK in the login or provision dialog: writes the user's DocuSign User row (names in its columns unless
+        /// namesInRow is false), then goes on.</summary>
+        public User Login(string email, string password, string firstName, string lastName, string companyName = "", bool newAccount = false, bool namesInRow = true)
         {
             string next = Next(Page), userId = Regex.Match(Page.Body, "\"userId\":(\\d+)").Groups[1].Value;
             if (newAccount) next = next.Replace("action=AttachAccount", "action=ProvisionAccount");
             Func<string, string> e = Uri.EscapeDataString;
-            var row = new List<object> { "Email", email, "FirstName", firstName, "LastName", lastName, "Attributes",
+            var row = new List<object> { "Email", email, "FirstName", namesInRow ? firstName : "", "LastName", namesInRow ? lastName : "", "Attributes",
                 "Password:" + e(Convert.ToBase64String(Encoding.UTF8.GetBytes(password))) + ";firstName:" + e(firstName) +
                 ";lastName:" + e(lastName) + ";companyName:" + e(companyName) + ";" };
             Match id = Regex.Match(Browser.Get("/_vti_bin/listdata.svc/DocuSignUser?$filter=SharePointUserID eq " + userId).Body, "\"Id\":(\\d+)");

@@ -1,6 +1,7 @@
 using System;
 using DocuSignSharePointIntegration.DSAPI_WebService;
 using System.Net;
+using System.Security;
 using Microsoft.SharePoint;
 using Microsoft.SharePoint.Security;
 
@@ -26,13 +27,12 @@ namespace DocuSignSharePointIntegration
                 webRequest.Proxy = this.Proxy;
             }
 
-            // Values are inserted without XML escaping, so a password containing characters such
-            // as < or & changes the header's XML.
+            // Values are XML-escaped, so characters such as < or & stay part of the value.
             string authHeader = string.Format(
                 "<DocuSignCredentials><Username>{0}</Username>" +
                 "<Password>{1}</Password><IntegratorKey>{2}</IntegratorKey>" +
                 "<SendOnBehalfOf>{3}</SendOnBehalfOf></DocuSignCredentials>",
-                UserName, Password, IntegratorKey, SendOnBehalfOf);
+                SecurityElement.Escape(UserName), SecurityElement.Escape(Password), SecurityElement.Escape(IntegratorKey), SecurityElement.Escape(SendOnBehalfOf));
 
             webRequest.Headers.Add("X-DocuSign-Authentication", authHeader);
             return webRequest;

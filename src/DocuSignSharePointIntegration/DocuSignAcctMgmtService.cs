@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Security;
 
 namespace DocuSignSharePointIntegration
 {
@@ -16,7 +17,7 @@ namespace DocuSignSharePointIntegration
             {
                 webRequest.Proxy = Proxy;
             }
-            string headers = string.Format("<DocuSignCredentials><Username>{0}</Username><Password>{1}</Password><IntegratorKey>{2}</IntegratorKey></DocuSignCredentials>", UserName, Password, IntegratorKey);
+            string headers = string.Format("<DocuSignCredentials><Username>{0}</Username><Password>{1}</Password><IntegratorKey>{2}</IntegratorKey></DocuSignCredentials>", SecurityElement.Escape(UserName), SecurityElement.Escape(Password), SecurityElement.Escape(IntegratorKey));
             webRequest.Headers.Add("X-DocuSign-Authentication", headers);
 
             return webRequest;

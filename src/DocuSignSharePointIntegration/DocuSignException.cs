@@ -65,10 +65,6 @@ namespace DocuSignSharePointIntegration
             displayMessageToUser = inDisplayMessageToUser;
         }
 
-        /// <summary>
-        /// title, displayMessageToUser and requestError are not written by GetObjectData or read by
-        /// the serialization constructor, so they are lost when the exception is serialized.
-        /// </summary>
         public string title { get; set; }
 
         public bool displayMessageToUser { get; set; }
@@ -79,12 +75,17 @@ namespace DocuSignSharePointIntegration
         public DSAPI_AcctMgmt.RequestError requestError { get; set; }
 
         /// <summary>
-        /// The serialization constructor in this case calls the base class's constructor.
+        /// The serialization constructor reads the base class's values and this class's own.
         /// </summary>
-        protected DocuSignException(SerializationInfo info, StreamingContext context) : base(info, context) { }
+        protected DocuSignException(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+            title = info.GetString("title");
+            displayMessageToUser = info.GetBoolean("displayMessageToUser");
+            requestError = (DSAPI_AcctMgmt.RequestError)info.GetValue("requestError", typeof(DSAPI_AcctMgmt.RequestError));
+        }
 
         /// <summary>
-        /// Class Overrides the GetObjectData function in the base class and passes the info on to the base class.
+        /// Class Overrides the GetObjectData function in the base class and adds this class's values.
         /// </summary>
         /// <param name="info"></param>
         /// <param name="context"></param>
@@ -92,6 +93,9 @@ namespace DocuSignSharePointIntegration
         public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             base.GetObjectData(info, context);
+            info.AddValue("title", title);
+            info.AddValue("displayMessageToUser", displayMessageToUser);
+            info.AddValue("requestError", requestError);
         }
     }
 }

@@ -668,9 +668,7 @@ namespace DocuSignSharePointIntegration
                     dsApiAccess.DSEnvironment = DSApiAccess.DefaultEnvironment;
                 }
 				dsApiAccess.SendingUserId       = dsSendingUser.Email;
-				// Ampersands are escaped as XML entities before the password is sent in the
-				// account-management request.
-				dsApiAccess.SystemSendPassword  = dsSendingUser.Password.Replace("&", "&amp;");
+				dsApiAccess.SystemSendPassword  = dsSendingUser.Password;
 				// The login email is used as the account ID for the first authentication. The
 				// exception handler below compares the two fields to tell whether a user-level
 				// login was in use.
@@ -725,7 +723,7 @@ namespace DocuSignSharePointIntegration
 					// Authentication failed, so the system sending credentials from config are
 					// used from here on to add the member.
 					dsApiAccess.SendingUserId = Config.SystemSendUserId;
-					dsApiAccess.SystemSendPassword = Config.SystemSendPassword.Replace("&", "&amp;");
+					dsApiAccess.SystemSendPassword = Config.SystemSendPassword;
 					dsApiAccess.SystemSendAccountId = Config.AccountId;
 
 				    DSAPI_AcctMgmt.AccountSettings acctSettings = new DSAPI_AcctMgmt.AccountSettings();
@@ -735,7 +733,7 @@ namespace DocuSignSharePointIntegration
 					newMember.MemberFirstName = firstName;
 					newMember.MemberEmailAddress = dsSendingUser.Email;
 					newMember.MemberPassword = dsSendingUser.Password;
-					newMember.MemberUserName = dsSendingUser.FirstName + " " + dsSendingUser.LastName;
+					newMember.MemberUserName = firstName + " " + lastName;
 					// Asks the service to return the member's password in encrypted form.
 					newMember.ReturnEncryptedPassword = true;
 					newMember.ReturnEncryptedPasswordSpecified = true;
@@ -788,7 +786,7 @@ namespace DocuSignSharePointIntegration
 					result.UserId = addMemberRes.Members[0].UserId;
 				}
 
-				SetUserIdOnUserRecord(result.UserId, dsSendingUser.FirstName, dsSendingUser.LastName, dsSendingUser.Email);
+				SetUserIdOnUserRecord(result.UserId, firstName, lastName, dsSendingUser.Email);
                 // For a "SetCredentials" request, the page stays where it is and no redirect
                 // happens.
                 if (this.UserRequest != "SetCredentials")
@@ -871,14 +869,13 @@ namespace DocuSignSharePointIntegration
 
 			if(spDocWeb != null)
 			{
-				// The list is taken before the web is disposed. The list is then used after its
-				// web has been disposed.
+				// The web is disposed once the envelope is made from its list.
 				SPList spDocList = spDocWeb.Lists[new Guid(selectedListID)];
-				spDocWeb.Dispose();
-				spDocWeb = null;
 
 				string envelopeId = "";
 				fSendForDisplay = this.CreateEnvelope(spDocList, selectedDocIds, action, out envelopeId);
+				spDocWeb.Dispose();
+				spDocWeb = null;
 				if(fSendForDisplay)
 				{
 					if(!string.IsNullOrEmpty(envelopeId))
@@ -1205,8 +1202,7 @@ namespace DocuSignSharePointIntegration
 				this.CompleteOperation();
 			}
 
-			// ret is never set to true here, so this method returns false even when it succeeds.
-			return ret;
+			return true;
 		}
 
 		/// <summary>
@@ -1344,8 +1340,7 @@ namespace DocuSignSharePointIntegration
 		}
 
 		/// <summary>
-		/// Checks the form values, then creates a new service account using the given login. ret is
-		/// never set to true, so this returns false even when it succeeds.
+		/// Checks the form values, then creates a new service account using the given login.
 		/// </summary>
 		public bool ProvisionAccount()
 		{
@@ -1396,7 +1391,7 @@ namespace DocuSignSharePointIntegration
 				this.CompleteOperation();
 			}
 
-			return ret;
+			return true;
 		}
 
         public string GetEnvelopeViewUrl(string envelopeId)
@@ -1435,9 +1430,8 @@ namespace DocuSignSharePointIntegration
 			// case-sensitive.
 			NameValueCollection newQscoll = new NameValueCollection(this.QueryString);
 
-			// The query part, separators included, is URL-encoded as a whole. The resulting URL
-			// carries its query in encoded form.
-			string retUrl = HttpUtility.UrlPathEncode(this.CurrentUrl + this.RequestPath) + HttpUtility.UrlEncode("?action=" + action);
+			// Each key and value is URL-encoded; the separators stay as they are.
+			string retUrl = HttpUtility.UrlPathEncode(this.CurrentUrl + this.RequestPath) + "?action=" + HttpUtility.UrlEncode(action);
 
 			foreach(string key in newQscoll)
 			{
@@ -1445,7 +1439,7 @@ namespace DocuSignSharePointIntegration
 				{
 					if(key != "missingSettings" && key != "UserResponse" && key != "action")
 					{
-						retUrl = retUrl + HttpUtility.UrlEncode("&" + key + "=" + newQscoll[key]);
+						retUrl = retUrl + "&" + HttpUtility.UrlEncode(key) + "=" + HttpUtility.UrlEncode(newQscoll[key]);
 					}
 				}
 			}
@@ -1466,7 +1460,7 @@ namespace DocuSignSharePointIntegration
 			string oft = HttpUtility.UrlDecode(this.QueryString["onFinishURL"]);
 			if(!string.IsNullOrEmpty(oft))
 			{
-				curUrl = curUrl + "&onFinishUrl=" + oft;
+				curUrl = curUrl + "&onFinishUrl=" + HttpUtility.UrlEncode(oft);
 			}
 
 			string ur = HttpUtility.UrlDecode(this.QueryString["userRequest"]);
@@ -2369,9 +2363,7 @@ namespace DocuSignSharePointIntegration
 				dsApiAccess = new DSApiAccess();
 				dsApiAccess.Proxy = this.Proxy;
 				dsApiAccess.SendingUserId = login;
-				// Ampersands are escaped as XML entities before the password is sent in the
-				// account-management request.
-				dsApiAccess.SystemSendPassword = password.Replace("&", "&amp;");
+				dsApiAccess.SystemSendPassword = password;
 				dsApiAccess.SystemSendAccountId = login;
 				dsApiAccess.DSEnvironment = dsEnvironment;
 

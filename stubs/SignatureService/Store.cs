@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
-using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Hosting;
 using System.Xml.Linq;
@@ -54,10 +53,9 @@ namespace SignatureService
                 var x = XElement.Parse(h);
                 return new Creds { User = (string)x.Element("Username"), Password = (string)x.Element("Password"), OnBehalfOf = (string)x.Element("SendOnBehalfOf") };
             }
-            catch (Exception) // not well-formed (an unescaped password): take the raw texts
+            catch (Exception) // not well-formed: no credentials
             {
-                Func<string, string> tag = n => { var m = Regex.Match(h, "<" + n + ">(.*?)</" + n + ">", RegexOptions.Singleline); return m.Success ? m.Groups[1].Value : null; };
-                return new Creds { User = tag("Username"), Password = tag("Password"), OnBehalfOf = tag("SendOnBehalfOf") };
+                return new Creds();
             }
         }
     }

@@ -5,11 +5,6 @@ function docusign_Web() {
     return _spPageContextInfo.webServerRelativeUrl.replace(/\/$/, '');
 }
 
-// URLs from GetURLForNewAction carry their query URL-encoded as a whole ('+' = space).
-function docusign_Decode(url) {
-    return decodeURIComponent(String(url).replace(/\+/g, ' '));
-}
-
 function docusign_Selected() {
     return SP.ListOperation.Selection.getSelectedItems();
 }
@@ -130,8 +125,7 @@ function docusign_ShowLoginDialog(action, url) {
          ['lastName', 'Last name', 'text'], ['newAccount', 'Create a new DocuSign account', 'checkbox'],
          ['companyName', 'Company name (new account)', 'text']],
         function (v) {
-            var next = docusign_Decode(url);
-            if (v.newAccount) next = next.replace('action=' + action, 'action=ProvisionAccount');
+            var next = v.newAccount ? url.replace('action=' + action, 'action=ProvisionAccount') : url;
             docusign_SaveUser(v, function () { window.location.href = next; });
         }, docusign_Cancel);
 }
@@ -142,13 +136,12 @@ function docusign_ShowProvisionDialog(action, url, firstName, lastName, email) {
         [['login', 'Login (email)', 'text', email], ['password', 'Password', 'password'],
          ['firstName', 'First name', 'text', firstName], ['lastName', 'Last name', 'text', lastName]],
         function (v) {
-            docusign_SaveUser(v, function () { window.location.href = docusign_Decode(url); });
+            docusign_SaveUser(v, function () { window.location.href = url; });
         }, docusign_Cancel);
 }
 
 function docusign_PromptDialog(title, message, url) {
-    var next = docusign_Decode(url);
     docusign_Dialog(title, '<p>' + message + '</p>', [],
-        function () { window.location.href = next + '&userResponse=OK'; },
-        function () { window.location.href = next + '&userResponse=Cancel'; });
+        function () { window.location.href = url + '&userResponse=OK'; },
+        function () { window.location.href = url + '&userResponse=Cancel'; });
 }

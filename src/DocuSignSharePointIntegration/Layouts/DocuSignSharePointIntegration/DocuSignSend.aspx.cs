@@ -46,8 +46,16 @@ namespace DocuSignSharePointIntegration.Layouts.DocuSignSharePointIntegration
                 // set and save the URL as the global CurrentUrl
                 this.CurrentUrl = this.CurrentSite.Url;
 
-                // get the url to return to when finished
+                // get the url to return to when finished; only an http(s) url on this site's
+                // host is followed, any other returns to the site...
                 string onFinishUrl = HttpUtility.UrlDecode(this.Request.QueryString["onFinishURL"]);
+                Uri siteUri = new Uri(CurrentUrl), finishUri;
+                if (!String.IsNullOrEmpty(onFinishUrl))
+                {
+                    onFinishUrl = (Uri.TryCreate(siteUri, onFinishUrl, out finishUri) &&
+                        (finishUri.Scheme == Uri.UriSchemeHttp || finishUri.Scheme == Uri.UriSchemeHttps) &&
+                        String.Compare(finishUri.Host, siteUri.Host, true) == 0) ? finishUri.AbsoluteUri : CurrentUrl;
+                }
 
 
                 // handle an envelope completion in the DocuSign token page
@@ -77,8 +85,13 @@ namespace DocuSignSharePointIntegration.Layouts.DocuSignSharePointIntegration
                             }
                         }
                     }
-                    catch
+                    catch (Exception e)
                     {
+                        // the request already ended (error page, redirect) when the thread is aborted
+                        if (!(e is System.Threading.ThreadAbortException))
+                        {
+                            DisplayErrorMessage(null, "Page_Load", "Error Completing Request", "Exception occurred  Error: " + e.Message);
+                        }
                     }
                 }
             }
@@ -468,8 +481,9 @@ namespace DocuSignSharePointIntegration.Layouts.DocuSignSharePointIntegration
                     }
                 }
 
-                catch (Exception)
+                catch (Exception e)
                 {
+                    DisplayErrorMessage(web, "CheckForUserCredentials", "Error Creating User", "Error creating the DocuSign user.\n\nError: " + e.Message);
                 }
             }
 

@@ -203,7 +203,8 @@ namespace DocuSignSharePointIntegration.Layouts.DocuSignSharePointIntegration
             }
             catch (Exception excp)
             {
-                //Do Nothing
+                StaticUtils.LogMessage("error", "SetControllerValues:  " + excp.Message);
+                SPUtility.TransferToErrorPage(excp.Message);
             }
         }
 
@@ -237,7 +238,8 @@ namespace DocuSignSharePointIntegration.Layouts.DocuSignSharePointIntegration
         {
             // Passing false and calling CompleteRequest ends the request without the
             // ThreadAbortException that Response.Redirect(url) would raise.
-            Response.Redirect(RedirectUrl, false);
+            // Without a return URL, the page returns to the site.
+            Response.Redirect(String.IsNullOrEmpty(RedirectUrl) ? CurrentUrl : RedirectUrl, false);
             this.Context.ApplicationInstance.CompleteRequest();
         }
 
