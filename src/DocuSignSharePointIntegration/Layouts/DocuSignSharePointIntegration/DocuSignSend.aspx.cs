@@ -49,9 +49,9 @@ namespace DocuSignSharePointIntegration.Layouts.DocuSignSharePointIntegration
                 // get the url to return to when finished; only an http(s) url on this site's
                 // host is followed, any other returns to the site...
                 string onFinishUrl = HttpUtility.UrlDecode(this.Request.QueryString["onFinishURL"]);
-                Uri siteUri = new Uri(CurrentUrl), finishUri;
                 if (!String.IsNullOrEmpty(onFinishUrl))
                 {
+                    Uri siteUri = new Uri(CurrentUrl), finishUri;
                     onFinishUrl = (Uri.TryCreate(siteUri, onFinishUrl, out finishUri) &&
                         (finishUri.Scheme == Uri.UriSchemeHttp || finishUri.Scheme == Uri.UriSchemeHttps) &&
                         String.Compare(finishUri.Host, siteUri.Host, true) == 0) ? finishUri.AbsoluteUri : CurrentUrl;
