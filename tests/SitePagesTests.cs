@@ -126,14 +126,22 @@ namespace Tests
                 Assert.Contains("Version: 1.0.0.0", page.Body);
                 Assert.Contains("DocuSignConfigure.js", page.Body);
 
-                Reply ok = browser.PostBack(page, new Dictionary<string, string> {
+                var fields = new Dictionary<string, string> {
                     { "dsSetDSEnv", "Demo" }, { "dsProxy", "http://proxy.example:8080" }, { "dsProxyUserId", "proxyuser" },
-                    { "dsProxyPassword", "proxy secret" }, { "dsIncludeCoC", "on" }, { "OKButton", "OK" } });
-                Match call = Regex.Match(ok.Body, @"docusign_UpdateSettings\('False', 'False', 'Demo', 'http://proxy.example:8080', 'proxyuser', '([^']+)', '([^']+)', 'True'\);");
+                    { "dsProxyPassword", "prôxy sécret" }, { "dsIncludeCoC", "on" }, { "OKButton", "OK" } };
+                Reply ok = browser.PostBack(page, fields);
+                const string updateCall = @"docusign_UpdateSettings\('False', 'False', 'Demo', 'http://proxy.example:8080', 'proxyuser', '([^']+)', '([^']+)', 'True'\);";
+                Match call = Regex.Match(ok.Body, updateCall);
                 Assert.True(call.Success, ok.Body);
-                Assert.Equal("proxy secret", DocuSignSharePointIntegration.StaticUtils.Decrypt(call.Groups[1].Value.Replace("\\u002f", "/").Replace("\\u002b", "+")));
-                Assert.NotEqual("proxy secret", call.Groups[1].Value);
+                string encrypted = call.Groups[1].Value.Replace("\\u002f", "/").Replace("\\u002b", "+");
+                Assert.Equal("prôxy sécret", DocuSignSharePointIntegration.StaticUtils.Decrypt(encrypted));
+                Assert.NotEqual("prôxy sécret", encrypted);
                 Assert.Equal(hosts.Site + "/Shared%20Documents/Forms/AllItems.aspx", call.Groups[2].Value);
+                // The same password saved again is encrypted anew; one saved by an older version still reads.
+                Match again = Regex.Match(browser.PostBack(page, fields).Body, updateCall);
+                Assert.True(again.Success);
+                Assert.NotEqual(call.Groups[1].Value, again.Groups[1].Value);
+                Assert.Equal("proxy secret", DocuSignSharePointIntegration.StaticUtils.Decrypt("U99+7WY/U7YPj0de+miH6Q=="));
 
                 Reply cancel = browser.PostBack(page, new Dictionary<string, string> { { "CancelButton", "Cancel" } });
                 Assert.Equal(HttpStatusCode.Found, cancel.Status);

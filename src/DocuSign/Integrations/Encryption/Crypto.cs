@@ -61,7 +61,7 @@ namespace DocuSign.Integrations.Encryption
                 throw exception;
             }
 
-            if (this.Algorithm.IV.Length == 0 || this.Algorithm.Key.Length == 0)
+            if (!this.Initialized || this.Algorithm.IV.Length == 0 || this.Algorithm.Key.Length == 0)
             {
                 throw new IndexOutOfRangeException("Cryptography not initialized");
             }
@@ -81,10 +81,18 @@ namespace DocuSign.Integrations.Encryption
 
             string encryptedData = string.Empty;
             byte[] encodedStr = System.Text.Encoding.Unicode.GetBytes(data.ToCharArray());
-            byte[] rawDataBuffer = new byte[data.Length];
-            ASCIIEncoding enc = new ASCIIEncoding();
+            byte[] rawDataBuffer = new byte[Encoding.UTF8.GetByteCount(data)];
+            UTF8Encoding enc = new UTF8Encoding();
             enc.GetBytes(data, 0, data.Length, rawDataBuffer, 0);
-            using (ICryptoTransform encryptor = this.Algorithm.CreateEncryptor())
+
+            // Each message gets its own IV, written in front of it after its length.
+            byte[] iv = new byte[this.Algorithm.IV.Length];
+            using (RandomNumberGenerator random = RandomNumberGenerator.Create())
+            {
+                random.GetBytes(iv);
+            }
+
+            using (ICryptoTransform encryptor = this.Algorithm.CreateEncryptor(this.Algorithm.Key, iv))
             {
                 using (MemoryStream msCrypt = new MemoryStream(rawDataBuffer))
                 {
@@ -92,6 +100,8 @@ namespace DocuSign.Integrations.Encryption
                     {
                         using (MemoryStream ms = new MemoryStream())
                         {
+                            ms.WriteByte((byte)iv.Length);
+                            ms.Write(iv, 0, iv.Length);
                             int bytesRead;
                             byte[] buffer = new byte[1024];
                             do
@@ -131,24 +141,28 @@ namespace DocuSign.Integrations.Encryption
             try
             {
                 string plainData = string.Empty;
-                ICryptoTransform decryptor = this.Algorithm.CreateDecryptor();
+                byte[] encryptedBytes = new byte[data.Length];
+                try
+                {
+                    encryptedBytes = Convert.FromBase64CharArray(data.ToCharArray(), 0, data.Length);
+                } 
+                catch
+                {
+                    return data;
+                }
+
+                // Encrypt's output is one byte longer than whole blocks: the IV's length, the IV, then
+                // the message. Whole blocks alone are an older message, made with the key's own IV.
+                int offset = encryptedBytes.Length % (this.Algorithm.BlockSize / 8) == 1 ? 1 + encryptedBytes[0] : 0;
+                byte[] iv = offset == 0 ? this.Algorithm.IV : encryptedBytes.Skip(1).Take(offset - 1).ToArray();
+                ICryptoTransform decryptor = this.Algorithm.CreateDecryptor(this.Algorithm.Key, iv);
                 using (MemoryStream msDecrypt = new MemoryStream())
                 {
                     using (CryptoStream csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Write))
                     {
-                        byte[] encryptedBytes = new byte[data.Length];
-                        try
-                        {
-                            encryptedBytes = Convert.FromBase64CharArray(data.ToCharArray(), 0, data.Length);
-                        } 
-                        catch
-                        {
-                            return data;
-                        }
-
                         try 
                         {
-                            csDecrypt.Write(encryptedBytes, 0, encryptedBytes.Length);
+                            csDecrypt.Write(encryptedBytes, offset, encryptedBytes.Length - offset);
                             csDecrypt.FlushFinalBlock();
                             UTF8Encoding enc = new UTF8Encoding();
                             plainData = enc.GetString(msDecrypt.ToArray());
