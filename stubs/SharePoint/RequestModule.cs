@@ -28,6 +28,8 @@ public class SPRequestModule : IHttpModule
         app.BeginRequest += (s, e) =>
         {
             HttpContext ctx = app.Context;
+            // Pages name their charset in Content-Type, as IIS does (Mono leaves it out unless it is set).
+            ctx.Response.Charset = ctx.Response.ContentEncoding.WebName;
             try
             {
                 string auth = ctx.Request.Headers["Authorization"];

@@ -1,6 +1,6 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="DocuSignSharePointIntegration.Layouts.DocuSignSharePointIntegration.DocuSignSettings" %>
 <html>
-<head><meta charset="utf-8"/><title>DocuSign Settings</title></head>
+<head><title>DocuSign Settings</title></head>
 <body>
 <form id="DocuSignSettingsForm" runat="server">
 <h2>DocuSign Settings</h2>
