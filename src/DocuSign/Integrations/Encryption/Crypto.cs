@@ -80,7 +80,6 @@ namespace DocuSign.Integrations.Encryption
             }
 
             string encryptedData = string.Empty;
-            byte[] encodedStr = System.Text.Encoding.Unicode.GetBytes(data.ToCharArray());
             byte[] rawDataBuffer = new byte[Encoding.UTF8.GetByteCount(data)];
             UTF8Encoding enc = new UTF8Encoding();
             enc.GetBytes(data, 0, data.Length, rawDataBuffer, 0);

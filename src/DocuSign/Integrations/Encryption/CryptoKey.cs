@@ -113,8 +113,8 @@ namespace DocuSign.Integrations.Encryption
                     this.Key = binaryReader.ReadBytes(keyLength);
 
                     // read middle
-                    prefixLength = binaryReader.ReadInt32();
-                    binaryReader.ReadBytes(prefixLength);
+                    int middleLength = binaryReader.ReadInt32();
+                    binaryReader.ReadBytes(middleLength);
 
                     // load vector
                     int vectorLength = binaryReader.ReadInt32();
@@ -133,12 +133,12 @@ namespace DocuSign.Integrations.Encryption
 
         private byte[] GenerateConfusion()
         {
-            var builder = new Random();
-            int length = builder.Next(128, 256);
+            var random = new Random();
+            int length = random.Next(128, 256);
             byte[] pad = new byte[length];
             for (int index = 0; index < length; index++)
             {
-                pad[index] = (byte)builder.Next(256);
+                pad[index] = (byte)random.Next(256);
             }
             return pad;
         }
@@ -150,8 +150,6 @@ namespace DocuSign.Integrations.Encryption
                 return null;
             }
 
-            UTF8Encoding encoder = new UTF8Encoding();
-            Decoder utf8Decoder = encoder.GetDecoder();
             byte[] targetArray = Convert.FromBase64String(encodedStr);
             return targetArray;
         }
