@@ -150,7 +150,7 @@ namespace DocuSignSharePointIntegration
                             }
                             catch ( Exception e )
                             {
-                                const int defaultEnvelopeWarningThreshold = 25;
+                                const int defaultEnvelopeWarningThreshold = DSConfig.DEFAULT_ENVELOPE_THRESHOLD;
                                 StaticUtils.LogMessage("error", "GetDSConfig:  Error getting warning threshold: " + e.Message + 
                                                                 "  Value specified: " +  ((string)dsConfigItem["Envelope Warning Threshold"]) +
                                                                 ".  Using default value: " + defaultEnvelopeWarningThreshold);
@@ -389,12 +389,9 @@ namespace DocuSignSharePointIntegration
             // The delegate reads the user profile under elevated rights, because the current user
             // may not have permission to read the profile service. It writes into newUser through
             // the closure.
-            SPSecurity.CodeToRunElevated getUserInfo=null;
             try
             {
-                if (getUserInfo == null)
-                {
-                    getUserInfo = delegate
+                SPSecurity.CodeToRunElevated getUserInfo = delegate
                          {
                              SPServiceContext context = SPServiceContext.GetContext(Site);
                              UserProfileManager profileManager = new UserProfileManager(context);
@@ -431,7 +428,6 @@ namespace DocuSignSharePointIntegration
                                  newUser.userName = String.Format("{0} {1}", newUser.firstName, newUser.lastName);
                              }
                          };
-                }
 
                 SPSecurity.RunWithElevatedPrivileges(getUserInfo);
 
@@ -726,8 +722,6 @@ namespace DocuSignSharePointIntegration
 					dsApiAccess.SystemSendPassword = Config.SystemSendPassword;
 					dsApiAccess.SystemSendAccountId = Config.AccountId;
 
-				    DSAPI_AcctMgmt.AccountSettings acctSettings = new DSAPI_AcctMgmt.AccountSettings();
-
 					DSAPI_AcctMgmt.Member newMember = new DSAPI_AcctMgmt.Member();
 					newMember.MemberLastName  = lastName;
 					newMember.MemberFirstName = firstName;
@@ -745,8 +739,6 @@ namespace DocuSignSharePointIntegration
 					newMember.MemberSettings.AllowSendOnBehalfOfSpecified = true;
 					newMember.MemberSettings.CanSendEnvelope = true;
 					newMember.MemberSettings.CanSendEnvelopeSpecified = true;
-
-					DSAPI_AcctMgmt.AddressInformation addressInformation = new DSAPI_AcctMgmt.AddressInformation();
 
 					DSAPI_AcctMgmt.Member[] members = new DSAPI_AcctMgmt.Member[1] { newMember };
 
@@ -1453,8 +1445,6 @@ namespace DocuSignSharePointIntegration
 		/// </summary>
 		public string GetURLForActionComplete()
 		{
-			NameValueCollection inQscoll = new NameValueCollection(this.QueryString);
-
 			string curUrl = this.CurrentUrl + this.RequestPath + "?action=ActionComplete";
 
 			string oft = HttpUtility.UrlDecode(this.QueryString["onFinishURL"]);
@@ -1640,7 +1630,7 @@ namespace DocuSignSharePointIntegration
 						}
 						if(curConfigItem["Envelope Warning Threshold"] == null)
 						{
-			                curConfigItem["Envelope Warning Threshold"] = 25;
+			                curConfigItem["Envelope Warning Threshold"] = DSConfig.DEFAULT_ENVELOPE_THRESHOLD;
 						}
 
 						curConfigItem.Update();

@@ -218,8 +218,6 @@ namespace DocuSignSharePointIntegration.Layouts.DocuSignSharePointIntegration
             {
                 SetControllerValues();
 
-                String dsEnv = Controller.GetEnvironment();
-
                 String removeDSStatusRecords = dsRemoveDSStatusRecords.Checked.ToString();
                 bool resetDSAccount = dsResetDSAccount.Checked;
                 String setDSEnv = dsSetDSEnv.SelectedValue;
