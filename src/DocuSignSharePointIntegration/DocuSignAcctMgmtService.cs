@@ -17,8 +17,8 @@ namespace DocuSignSharePointIntegration
             {
                 webRequest.Proxy = Proxy;
             }
-            string headers = string.Format("<DocuSignCredentials><Username>{0}</Username><Password>{1}</Password><IntegratorKey>{2}</IntegratorKey></DocuSignCredentials>", SecurityElement.Escape(UserName), SecurityElement.Escape(Password), SecurityElement.Escape(IntegratorKey));
-            webRequest.Headers.Add("X-DocuSign-Authentication", headers);
+            string authHeader = string.Format("<DocuSignCredentials><Username>{0}</Username><Password>{1}</Password><IntegratorKey>{2}</IntegratorKey></DocuSignCredentials>", SecurityElement.Escape(UserName), SecurityElement.Escape(Password), SecurityElement.Escape(IntegratorKey));
+            webRequest.Headers.Add("X-DocuSign-Authentication", authHeader);
 
             return webRequest;
         }

@@ -301,47 +301,47 @@ namespace DocuSignSharePointIntegration
         /// records the returned ID on the user list. It returns false if login fails, the billing
         /// plan is not found, or the names cannot be resolved.
         /// </summary>
-        public bool CreateUserAutomatically(ref DocuSignClient.NewUser nu)
+        public bool CreateUserAutomatically(ref DocuSignClient.NewUser newUser)
         {
-            Account a = RestLogin();
-            if (a == null)
+            Account account = RestLogin();
+            if (account == null)
             {
                 return false;
             }
 
-            DocuSignClient.AddUsers newUser = new DocuSignClient.AddUsers();
-            List<DocuSignClient.NewUser> aUsers = new List<DocuSignClient.NewUser>();
+            DocuSignClient.AddUsers addUsers = new DocuSignClient.AddUsers();
+            List<DocuSignClient.NewUser> newUsers = new List<DocuSignClient.NewUser>();
 
             // Fills the names and email from the user profile, or from the login name as a
             // fallback. Creation is abandoned when no first and last name can be found.
-            if (!SetNewUserProperties(nu))
+            if (!SetNewUserProperties(newUser))
             {
                 return false;
             }
-            if (string.IsNullOrEmpty(nu.userName) || string.IsNullOrEmpty(nu.email))
+            if (string.IsNullOrEmpty(newUser.userName) || string.IsNullOrEmpty(newUser.email))
             {
                 return false;
             }
-            nu.sendActivationOnInvalidLogin = false.ToString();
-            nu.enableConnectForUser = true.ToString();
+            newUser.sendActivationOnInvalidLogin = false.ToString();
+            newUser.enableConnectForUser = true.ToString();
             Guid guid = Guid.NewGuid();
             // The random password means the user never signs in with it. It only satisfies the
             // create call.
-            nu.password = guid.ToString();
-            List<DocuSignClient.UserSetting> us = new List<DocuSignClient.UserSetting>();
-            us.Add(new DocuSignClient.UserSetting("canSendAPIRequests", "true"));
-            us.Add(new DocuSignClient.UserSetting("canSendEnvelope", "true"));
-            us.Add(new DocuSignClient.UserSetting("AllowSendOnBehalfOf", "true"));
-            nu.userSettings = us.ToArray();
+            newUser.password = guid.ToString();
+            List<DocuSignClient.UserSetting> userSettings = new List<DocuSignClient.UserSetting>();
+            userSettings.Add(new DocuSignClient.UserSetting("canSendAPIRequests", "true"));
+            userSettings.Add(new DocuSignClient.UserSetting("canSendEnvelope", "true"));
+            userSettings.Add(new DocuSignClient.UserSetting("AllowSendOnBehalfOf", "true"));
+            newUser.userSettings = userSettings.ToArray();
 
-            aUsers.Add(nu);
+            newUsers.Add(newUser);
 
-            newUser.newUsers = aUsers.ToArray();
+            addUsers.newUsers = newUsers.ToArray();
 
             CreatedUsers results = null;
             try
             {
-                results = a.AddUser(newUser);
+                results = account.AddUser(addUsers);
                 // If the service returns anything other than exactly one result, nothing is
                 // recorded, yet the method still returns true.
                 if (results.NewUsers.Length == 1)
@@ -350,7 +350,7 @@ namespace DocuSignSharePointIntegration
                     // still linked to this SharePoint user.
                     if ((results.NewUsers[0].ErrorDetails == null) || results.NewUsers[0].ErrorDetails.ErrorCode.Equals("USER_ALREADY_EXISTS_IN_ACCOUNT"))
                     {
-                        SetUserIdOnUserRecord(results.NewUsers[0].UserId, nu.firstName, nu.lastName, nu.email);
+                        SetUserIdOnUserRecord(results.NewUsers[0].UserId, newUser.firstName, newUser.lastName, newUser.email);
                     }
                     else
                     {
@@ -501,27 +501,27 @@ namespace DocuSignSharePointIntegration
         /// </summary>
         private Account RestLogin()
         {
-           Account a = CreateAccountObject();
+           Account account = CreateAccountObject();
             
-            if(!Login(a))
+            if(!Login(account))
             {
                 return null;
             }
 
-            if(!GetBillingPlan(a))
+            if(!GetBillingPlan(account))
             {
                 return null;
             }
 
-            return a;
+            return account;
         }
 
         private Account CreateAccountObject()
         {
-            Account a = new Account();
-            a.Email = Config.Email;
-            a.ApiPassword = Config.SystemSendPassword;
-            a.Proxy = Proxy;
+            Account account = new Account();
+            account.Email = Config.Email;
+            account.ApiPassword = Config.SystemSendPassword;
+            account.Proxy = Proxy;
 
             // These are process-wide settings on a shared instance, so every account object in the
             // process sees the same values.
@@ -533,7 +533,7 @@ namespace DocuSignSharePointIntegration
             // for every caller in the process.
             SetRestUrl();
 
-            return a;
+            return account;
         }
 
         private void SetRestUrl()
@@ -574,10 +574,10 @@ namespace DocuSignSharePointIntegration
 
         private bool GetBillingPlan(Account acct)
         {
-            Plans p = null;
+            Plans plans = null;
             try
             {
-                p = acct.BillingPlans();
+                plans = acct.BillingPlans();
             }
             catch (Exception)
             {
@@ -586,10 +586,10 @@ namespace DocuSignSharePointIntegration
 
             // Only a plan with exactly this name, compared with case, is accepted. If no plan
             // matches, RestLogin fails.
-            if(p.BillingPlans.Length > 0)
+            if(plans.BillingPlans.Length > 0)
             {
                 String name = "DocSign for CRM";
-                foreach(BillingPlan plan in p.BillingPlans)
+                foreach(BillingPlan plan in plans.BillingPlans)
                 {
                     if ( plan.PlanName.Equals(name) )
                     {
@@ -947,9 +947,9 @@ namespace DocuSignSharePointIntegration
 					return false;
 				}
 
-				Guid strWebGuid = new Guid(this.WebID);
+				Guid webGuid = new Guid(this.WebID);
 
-				using(SPWeb spWeb = SPContext.Current.Site.OpenWeb(strWebGuid))
+				using(SPWeb spWeb = SPContext.Current.Site.OpenWeb(webGuid))
 				{
 					SPList curList = spWeb.Lists[new Guid(this.ListID)];
 					SPRoleDefinitionBindingCollection listRdbc = curList.AllRolesForCurrentUser;
@@ -1043,7 +1043,7 @@ namespace DocuSignSharePointIntegration
 				// has a check time, MaxValue stays as the start of the filter.
 				System.DateTime earliestLastStatusCheck = DateTime.MaxValue;
 
-				int json = 0;
+				int validEnvelopeIdCount = 0;
 				SPListItemCollection dsEnvelopeStatusItemCol2 = dsEnvelopeStatusList.GetItems();
 				if(dsEnvelopeStatusItemCol2 != null)
 				{
@@ -1076,9 +1076,9 @@ namespace DocuSignSharePointIntegration
 									try
 									{
 										new Guid(curEnvelopeId);
-										// json counts only the valid IDs. The array was sized to
-										// "used", so any slots left over stay null.
-										envelopeFilter.EnvelopeIds[json++] = curEnvelopeId;
+										// validEnvelopeIdCount counts only the valid IDs. The array was
+										// sized to "used", so any slots left over stay null.
+										envelopeFilter.EnvelopeIds[validEnvelopeIdCount++] = curEnvelopeId;
 									}
 									catch(Exception)
 									{
@@ -1090,7 +1090,7 @@ namespace DocuSignSharePointIntegration
 					}
 				}
 
-				if(json == 0)
+				if(validEnvelopeIdCount == 0)
 				{
 					StaticUtils.LogMessage("info", "UpdateEnvelopeStatus:  There are no envelope records to update.");
 					return;
@@ -1447,16 +1447,16 @@ namespace DocuSignSharePointIntegration
 		{
 			string curUrl = this.CurrentUrl + this.RequestPath + "?action=ActionComplete";
 
-			string oft = HttpUtility.UrlDecode(this.QueryString["onFinishURL"]);
-			if(!string.IsNullOrEmpty(oft))
+			string onFinishUrl = HttpUtility.UrlDecode(this.QueryString["onFinishURL"]);
+			if(!string.IsNullOrEmpty(onFinishUrl))
 			{
-				curUrl = curUrl + "&onFinishUrl=" + HttpUtility.UrlEncode(oft);
+				curUrl = curUrl + "&onFinishUrl=" + HttpUtility.UrlEncode(onFinishUrl);
 			}
 
-			string ur = HttpUtility.UrlDecode(this.QueryString["userRequest"]);
-			if(!string.IsNullOrEmpty(ur))
+			string userRequest = HttpUtility.UrlDecode(this.QueryString["userRequest"]);
+			if(!string.IsNullOrEmpty(userRequest))
 			{
-				curUrl = curUrl + "&userRequest=" + ur;
+				curUrl = curUrl + "&userRequest=" + userRequest;
 			}
 
 			string itemId = HttpUtility.UrlDecode(this.QueryString["ItemId"]);
@@ -2215,7 +2215,7 @@ namespace DocuSignSharePointIntegration
 				dsApiAccess.SendingUserId = dsSendingUser.DSUserId;
 
 				StaticUtils.LogMessage("info", "CreateEnvelope:  Creating Envelope object");
-				DSAPI_WebService.Envelope env = new DSAPI_WebService.Envelope();
+				DSAPI_WebService.Envelope envelope = new DSAPI_WebService.Envelope();
 
 				if(action == "SendWithDocuSign")
 				{
@@ -2224,14 +2224,14 @@ namespace DocuSignSharePointIntegration
 				else if(action == "SignWithDocuSign")
 				{
 					// Always add the current user as a recipient from SharePoint; we will also need to get the recipient token
-					this.AddCurrentUserToRecipients(dsSendingUser, env);
+					this.AddCurrentUserToRecipients(dsSendingUser, envelope);
 				}
 
 				// Add the documents to the envelope
 				string firstFileName = null;
 				string firstWebUrl = null;
 
-				this.AttachDocuments(documentLibrary, documentIds, env, ref firstFileName, ref firstWebUrl);
+				this.AttachDocuments(documentLibrary, documentIds, envelope, ref firstFileName, ref firstWebUrl);
 
 				// The macros are replaced in the shared Config itself. Once replaced, they cannot
 				// be replaced again for later envelopes made by this instance.
@@ -2239,12 +2239,12 @@ namespace DocuSignSharePointIntegration
 				this.Config.EmailBody    = this.ReplaceEmailMacros(this.Config.EmailBody, dsSendingUser, firstFileName);
 
 
-				env.Subject = this.Config.EmailSubject;
-				env.EmailBlurb = this.Config.EmailBody;
-				env.AccountId = this.Config.AccountId;
+				envelope.Subject = this.Config.EmailSubject;
+				envelope.EmailBlurb = this.Config.EmailBody;
+				envelope.AccountId = this.Config.AccountId;
 
 				// Specify the custom fields
-				this.AddCustomFields(env, action);
+				this.AddCustomFields(envelope, action);
 
 				DSAPI_WebService.APIService service = dsApiAccess.DSAPIService;
 
@@ -2256,11 +2256,11 @@ namespace DocuSignSharePointIntegration
                 {
                     if (action == "SendWithDocuSign")
                     {
-                        es = dsApiAccess.DSAPIService.CreateEnvelope(env);
+                        es = dsApiAccess.DSAPIService.CreateEnvelope(envelope);
                     }
                     else if (action == "SignWithDocuSign")
                     {
-                        es = dsApiAccess.DSAPIService.CreateAndSendEnvelope(env);
+                        es = dsApiAccess.DSAPIService.CreateAndSendEnvelope(envelope);
                     }
                 }
                 catch ( System.Exception ex )
@@ -2886,12 +2886,12 @@ namespace DocuSignSharePointIntegration
 						docToAdd.PDFBytes = fileContent;
 						docToAdd.Name = curItem.Name;
 
-						int fi = docToAdd.Name.LastIndexOf('.');
+						int dotIndex = docToAdd.Name.LastIndexOf('.');
 						// An extension is set only when a dot is not the first or last character.
 						// For example, "a.docx" gives ".docx".
-						if(fi > 0 && fi < (docToAdd.Name.Length - 1))
+						if(dotIndex > 0 && dotIndex < (docToAdd.Name.Length - 1))
 						{
-							docToAdd.FileExtension = docToAdd.Name.Substring(fi);
+							docToAdd.FileExtension = docToAdd.Name.Substring(dotIndex);
 						}
 
 						// Remember the url to the first documents for setting the link of
@@ -2941,9 +2941,9 @@ namespace DocuSignSharePointIntegration
 						{
 							try
 							{
-								int curIndex = Convert.ToInt32(curDocStr);
+								int curItemId = Convert.ToInt32(curDocStr);
 
-								itemIds.SetValue(curIndex, numItems++);
+								itemIds.SetValue(curItemId, numItems++);
 							}
 							catch(Exception e)
 							{
