@@ -8,7 +8,7 @@ using static Tests.SendingTests;
 
 namespace Tests
 {
-    /// <summary>The jobs of DocuSignSend.aspx, each as a user runs it.</summary>
+    /// <summary>The requests of DocuSignSend.aspx, each as a user runs it.</summary>
     public class SendingTests
     {
         internal const string Contoso = "10000000-0000-0000-0000-000000000000", Olivia = "10000000-0000-0000-0000-000000000001", Mark = "10000000-0000-0000-0000-000000000002";
@@ -221,7 +221,7 @@ namespace Tests
         }
     }
 
-    /// <summary>The rules the jobs rest on.</summary>
+    /// <summary>The rules those requests rest on.</summary>
     public class SendingRuleTests
     {
         [Fact]
