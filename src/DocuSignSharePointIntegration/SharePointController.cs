@@ -1044,13 +1044,13 @@ namespace DocuSignSharePointIntegration
 				System.DateTime earliestLastStatusCheck = DateTime.MaxValue;
 
 				int validEnvelopeIdCount = 0;
-				SPListItemCollection dsEnvelopeStatusItemCol2 = dsEnvelopeStatusList.GetItems();
-				if(dsEnvelopeStatusItemCol2 != null)
+				SPListItemCollection dsEnvelopeStatusItems = dsEnvelopeStatusList.GetItems();
+				if(dsEnvelopeStatusItems != null)
 				{
 					for(int i = 0; i < used; i++)
 					{
 						int id = selectedDocIds[i];							// look up with selected doc id
-						SPListItem curEnvelopeItem = dsEnvelopeStatusItemCol2.GetItemById(id);
+						SPListItem curEnvelopeItem = dsEnvelopeStatusItems.GetItemById(id);
 						if(curEnvelopeItem != null)
 						{
 							string status = (string) curEnvelopeItem["Status"];
